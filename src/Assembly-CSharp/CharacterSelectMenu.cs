@@ -105,6 +105,8 @@ public class CharacterSelectMenu : MenuBase {
 		shopButton.OnPressed += shop_OnPressed;
 		moreGamesButton.OnPressed += moreGames_OnPressed;
 		restorePurchasesButton.OnPressed += restorePurchases_OnPressed;
+		UIManager.Instance.touchAgent.RegisterColliderHandler(areaCollider, AreaTouched);
+		UIManager.Instance.touchAgent.OnTouchEvent += touchAgent_OnTouchEvent;
 
 		xMax = 0;
 		xMin = -slots[slots.Length-1].myTransform.localPosition.x * contentTransform.localScale.x;

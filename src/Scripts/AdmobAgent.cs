@@ -312,7 +312,7 @@ public class AdmobAgent : MonoBehaviour
 					StartCoroutine(waitAndRequestForNewAdvertise(_banner, 20f));
 				}
 				else {
-					if(_event == (int)AdmobBannerEvent.ReceiveAd) {
+					if(_event == (int)AdmobBannerEvent.DidReceiveAd) {
 						int width = int.Parse(table["BannerWidth"].ToString());
 						int height = int.Parse(table["BannerHeight"].ToString());
 						

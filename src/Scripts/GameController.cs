@@ -429,7 +429,7 @@ public class GameController : MonoBehaviour
 
     public void ItemAlphaChanged(int partIndex)
     {
-        PlayerPrefs.SetFloat("alpha" + partIndex, destItems[partIndex].mySprite.MeshCare.SolidColor.a);
+        SaveAlpha(partIndex, destItems[partIndex].mySprite.MeshCare.SolidColor.a);
     }
 
     public SourceItem[] GetSourceItems(int index)

@@ -236,8 +236,8 @@ public class ArcMesh : GalvelioMeshCare
 
         for (int i = 1; i < coords.Length; i++)
         {
-            coords[i].x = tmp.x + tmp.width * ((_Size.x / 2.0f  + MathHelp.Cos(_OffsetAngle + 2.0f * Mathf.PI - (i * (_Angle / (SegmentsCount)))) * (_Size.x) / 2.0f) / _Size.x);
-            coords[i].y = tmp.y + tmp.height * ((_Size.y / 2.0f  + MathHelp.Sin(_OffsetAngle + 2.0f * Mathf.PI - (i * (_Angle / (SegmentsCount)))) * (_Size.y) / 2.0f) / _Size.y);
+            coords[i].x = tmp.x + tmp.width * ((_Size.x / 2.0f  + MathHelp.Cos(_OffsetAngle + 2.0f * Mathf.PI - ((i - 1) * (_Angle / (SegmentsCount)))) * (_Size.x) / 2.0f) / _Size.x);
+            coords[i].y = tmp.y + tmp.height * ((_Size.y / 2.0f  + MathHelp.Sin(_OffsetAngle + 2.0f * Mathf.PI - ((i - 1) * (_Angle / (SegmentsCount)))) * (_Size.y) / 2.0f) / _Size.y);
         }
 
         if (MyMesh != null)

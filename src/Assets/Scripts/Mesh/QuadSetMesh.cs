@@ -326,16 +326,16 @@ public class QuadSetMesh : GalvelioMeshCare
 				Rect rect = GetRectOfQuadAt(i);
 				uvs[quadIndex] = new Vector2(
 					correctRect3.x + correctRect3.width * ((rect.x - _LocalBounds.Left) / (_LocalBounds.size.x)),
-					correctRect3.y + correctRect3.height * ((rect.y - _LocalBounds.Down) / (_LocalBounds.size.y)));
+					correctRect3.y + correctRect3.height * ((rect.y + rect.height - _LocalBounds.Down) / (_LocalBounds.size.y)));
 				uvs[quadIndex+1] = new Vector2(
 					correctRect3.x + correctRect3.width * ((rect.x - _LocalBounds.Left) / (_LocalBounds.size.x)),
-					correctRect3.y + correctRect3.height * ((rect.y + rect.height - _LocalBounds.Down) / (_LocalBounds.size.y)));
+					correctRect3.y + correctRect3.height * ((rect.y - _LocalBounds.Down) / (_LocalBounds.size.y)));
 				uvs[quadIndex+2] = new Vector2(
 					correctRect3.x + correctRect3.width * ((rect.x + rect.width - _LocalBounds.Left) / (_LocalBounds.size.x)),
-					correctRect3.y + correctRect3.height * ((rect.y + rect.height - _LocalBounds.Down) / (_LocalBounds.size.y)));
+					correctRect3.y + correctRect3.height * ((rect.y - _LocalBounds.Down) / (_LocalBounds.size.y)));
 				uvs[quadIndex+3] = new Vector2(
 					correctRect3.x + correctRect3.width * ((rect.x + rect.width - _LocalBounds.Left) / (_LocalBounds.size.x)),
-					correctRect3.y + correctRect3.height * ((rect.y - _LocalBounds.Down) / (_LocalBounds.size.y)));
+					correctRect3.y + correctRect3.height * ((rect.y + rect.height - _LocalBounds.Down) / (_LocalBounds.size.y)));
 				quadIndex += 4;
 			}
 			break;

@@ -158,7 +158,7 @@ public class SplineMesh : GalvelioMeshCare {
 			_SplinePoints.Add(_v);
 			_checkNewPointForBounds(_v, ref _min, ref _max);
 
-			while (_f < 1){
+			while (_f < 1 - _val / 2){
 				_v = GetPositionOnCurve(_f);
 				_SplinePoints.Add(_v);
 				_checkNewPointForBounds(_v, ref _min, ref _max);

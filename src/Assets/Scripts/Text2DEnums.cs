@@ -1,0 +1,11 @@
+public enum Text2DWrapMode
+{
+    None,
+    CharacterWrap,
+    WordWrap
+}
+
+public enum Text2DJustify
+{
+    Regular
+}

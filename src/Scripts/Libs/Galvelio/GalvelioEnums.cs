@@ -1,0 +1,19 @@
+public enum GalvelioEaseMode {
+	Linear,
+	CubicIn,
+	CubicOut,
+	CubicInOut
+}
+
+public enum GalvelioActionEvent {
+	OnPlayFromBegining,
+	OnLoopEnded,
+	OnEnded,
+	OnStoppped,
+	OnResumed
+}
+
+// what an animation does when it has played MaxPlayCount times: it stops
+public enum AnimationEndAct {
+	Stop
+}
