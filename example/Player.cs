@@ -16,7 +16,9 @@ namespace Example
 
 		// what building the scene and its first frames printed
 		public string Startup { get; private set; }
-		public bool Quit { get; private set; }
+		// `quit` was given, or the game called Application.Quit
+		public bool Quit { get { return quit || Host.Quit; } }
+		bool quit;
 
 		public Player(string dataDir, PortalNames portal)
 		{
@@ -52,7 +54,7 @@ namespace Example
 			TextWriter console = Console.Out;
 			var output = new StringWriter();
 			Console.SetOut(output);
-			bool progress = EtceteraAndroid.ProgressDialogShown, quit = Host.Quit;
+			bool progress = EtceteraAndroid.ProgressDialogShown, quitBefore = Host.Quit;
 			try
 			{
 				action();
@@ -63,7 +65,7 @@ namespace Example
 			}
 			if (progress != EtceteraAndroid.ProgressDialogShown)
 				output.WriteLine("Progress dialog " + (EtceteraAndroid.ProgressDialogShown ? "shown" : "hidden"));
-			if (!quit && Host.Quit)
+			if (!quitBefore && Host.Quit)
 				output.WriteLine("Application quit");
 			return output.ToString();
 		}
@@ -143,7 +145,7 @@ namespace Example
 					Show();
 					break;
 				case "quit":
-					Quit = true;
+					quit = true;
 					break;
 				default:
 					Console.WriteLine(Commands);

@@ -89,7 +89,6 @@ namespace Example
 			var col = go.AddComponent<BoxCollider>();
 			col.size = new Vector3(w, h, 1);
 			col.center = new Vector3(anchor == AnchorPoint.MiddleLeft ? w / 2 : 0, 0, 0);
-			col.isTrigger = true;
 			var b = go.AddComponent<ColorButton>();
 			b.myCollider = col;
 			b.myGameObject = go;
@@ -285,8 +284,6 @@ namespace Example
 			var general = settings.AddComponent<GeneralSettings>();
 			general.complementaryTexts = new[] { "Beautiful!", "Gorgeous!", "Stunning!" };
 			general.complementaryTextsFa = new[] { "زیبا!", "محشر!", "فوق‌العاده!" };
-			general.TapTime = 0.2f;
-			general.TapDistanceAllowed = 10;
 			general.sparkleGeneratorSleepTime = 0.2f;
 			general.RateRequestTime = 20;
 			general.AdShowTime = 20;
@@ -313,8 +310,6 @@ namespace Example
 			coins.videoCoins = 30;
 			coins.dailyCoins = 50;
 			coins.facebookShareCoins = 100;
-			coins.twitterShareCoins = 100;
-			coins.emailShareCoins = 50;
 			coins.minReward = 20;
 			coins.maxReward = 60;
 			coins.GiveAwayTime = 6;
@@ -367,7 +362,6 @@ namespace Example
 			// the game: source items (off screen), the destination body, the change effect
 			var gcGo = Obj("0-Game Controller", null, 0, 0, 0);
 			var gc = gcGo.AddComponent<GameController>();
-			gc.appID = PortalManager.BundleIdentifier;
 			gc.doSorting = true;
 			var source = Obj("Source Body", gcGo.transform, 3000, 60, 0);
 			gc.sourceBodyTransform = source.transform;

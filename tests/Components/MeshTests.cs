@@ -242,16 +242,17 @@ namespace Tests.Components
 		{
 			var custom = Add<CustomMesh>();
 			custom.Anchor = AnchorPoint.BottomLeft;
-			custom.Vertices = new[] { new Vector3(0, 0), new Vector3(0, 100), new Vector3(200, 100), new Vector3(200, 0) };
+			custom.Vertices = new[] { new Vector3(100, 50), new Vector3(100, 150), new Vector3(300, 150), new Vector3(300, 50) };
 			custom.UVCoord = new Rect(0, 0, 1, 1);
 			var mesh = MeshOf(custom);
-			Pts(mesh.vertices, 0, 0, 0, 100, 200, 100, 200, 0);
+			Pts(mesh.vertices, 100, 50, 100, 150, 300, 150, 300, 50);
 			Assert.Equal(new[] { 0, 1, 2, 0, 2, 3 }, mesh.triangles);
-			At(custom.MeshLocalBounds.center, 100, 50);
+			At(custom.MeshLocalBounds.center, 200, 100);
 			At(custom.MeshLocalBounds.size, 200, 100);
 			Pts(mesh.uv, 0, 0, 0, 1, 1, 1, 1, 0);
+			// the anchor moves the polygon by a part of its size: half of it for the middle centre
 			custom.Anchor = AnchorPoint.MiddleCenter;
-			Pts(MeshOf(custom).vertices, -100, -50, -100, 50, 100, 50, 100, -50);
+			Pts(MeshOf(custom).vertices, 0, 0, 0, 100, 200, 100, 200, 0);
 		}
 
 		[Fact]
