@@ -32,7 +32,7 @@ namespace Example
 		}
 
 		// as at a fresh start of the app: the plug-in stand-ins' static events forget the handlers of an earlier scene
-		// (UIManager adds its handlers in Start and never removes them) and no alert is left open
+		// (UIManager adds its handlers in Start and never removes them), no alert is left open, nobody is logged in to Twitter and no interstitial is loaded
 		static void ForgetPluginHandlers()
 		{
 			foreach (Type type in typeof(EtceteraAndroid).Assembly.GetTypes())
@@ -41,6 +41,8 @@ namespace Example
 						if (typeof(Delegate).IsAssignableFrom(f.FieldType))
 							f.SetValue(null, null);
 			EtceteraAndroidManager.alertButtonClicked(null);
+			typeof(TwitterCombo).GetField("loggedIn", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			typeof(AdManager).GetField("interstitialReady", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(AdManager.Instance, false);
 		}
 
 		// runs one command; returns what it printed (Debug output, opened URLs, alerts, stand-in events, `show`)

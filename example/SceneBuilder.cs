@@ -295,7 +295,7 @@ namespace Example
 			general.maxRewardChangedNeeded = 10;
 			general.facebookUrl = "https://www.facebook.com/galvelio.makeup";
 			general.twitterUrl = "https://twitter.com/galvelio";
-			general.storeUrl = "market://details?id=" + PortalManager.BundleIdentifier;
+			general.storeUrl = (PortalManager.MyPortal == PortalNames.Bazaar ? "http://cafebazaar.ir/app/" : "market://details?id=") + PortalManager.BundleIdentifier;
 			general.moreGamesUrl = "market://search?q=pub:Galvelio";
 			general.AdsHeight = 50;
 			general.sharePostText = "My new make-up!";

@@ -8,6 +8,8 @@ namespace Prime31
     public static class TwitterCombo
     {
         private static bool loggedIn;
+        // the player turns the login dialog down; only a test's own call sets it
+        public static bool RefuseLogin;
 
         public static void init(string consumerKey, string consumerSecret)
         {
@@ -20,6 +22,12 @@ namespace Prime31
 
         public static void showLoginDialog()
         {
+            if (RefuseLogin)
+            {
+                Debug.Log("Twitter: login refused");
+                TwitterManager.LoginFailed("login refused");
+                return;
+            }
             loggedIn = true;
             Debug.Log("Twitter: logged in");
             TwitterManager.LoginSucceeded("player");
@@ -53,6 +61,12 @@ namespace Prime31
         {
             if (loginSucceededEvent != null)
                 loginSucceededEvent(userName);
+        }
+
+        internal static void LoginFailed(string error)
+        {
+            if (loginFailedEvent != null)
+                loginFailedEvent(error);
         }
 
         internal static void RequestDone(bool finished, object result)

@@ -74,7 +74,7 @@ namespace UnityEngine
 		public static void Wait(float seconds, bool realTime = false)
 		{
 			int n = (int)Math.Ceiling(seconds / FixedDeltaTime - 1e-4);
-			for (int i = 0; i < n; i++) { Step(); if (realTime) Thread.Sleep((int)(FixedDeltaTime * 1000)); }
+			for (int i = 0; i < n; i++) { Step(); if (realTime) Thread.Sleep((int)Math.Ceiling(FixedDeltaTime * 1000)); }
 		}
 
 		public static void Pause() { foreach (var mb in Live()) Call(mb, "OnApplicationPause", true); }

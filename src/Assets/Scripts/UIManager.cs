@@ -552,6 +552,7 @@ public class UIManager : MonoBehaviour
 		_LockEverything();
 		string path = Application.persistentDataPath + "/" + ItemsInfo.Instance.GetLastImageFileName();
 		EtceteraAndroid.showEmailComposer( "yourfriend@mail.example", "Check out this amazing Selena Make Up App", "Hey, <br/> click <a href='http://somelink.example'>here</a> for a present", true, path );
+		_UnlockEverything();
 	}
 
     private void _ShareOnTwitter()

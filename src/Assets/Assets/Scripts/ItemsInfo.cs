@@ -125,7 +125,7 @@ public class ItemsInfo : MonoBehaviour
     public int HowManyFreeCoinsRemained()
     {
         int left = 0;
-        if (FreeCoinIsAvailable(FreeCoinType.Facebook))
+        if (PortalManager.MyPortal != PortalNames.Bazaar && FreeCoinIsAvailable(FreeCoinType.Facebook))
             left++;
         if (FreeCoinIsAvailable(FreeCoinType.VideoAds))
             left++;

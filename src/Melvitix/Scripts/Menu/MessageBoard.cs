@@ -97,8 +97,8 @@ public class MessageBoard : MonoBehaviour
     public void ShowMessage(string l1, string l2)
     {
         coins = 0;
-        line1.text = line1Shadow.text = l1;
-        line2.text = line2Shadow.text = l2;
+        line1.text = line1Shadow.text = line1Fa.text = line1FaShadow.text = l1;
+        line2.text = line2Shadow.text = line2Fa.text = line2FaShadow.text = l2;
 
         line1Renderer.enabled = shadowL2Renderer.enabled = shadowL1Renderer.enabled = line2Renderer.enabled = true;
         coinRenderer.enabled = false;
