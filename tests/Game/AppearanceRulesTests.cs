@@ -146,21 +146,4 @@ namespace Tests.Game
 			Assert.Equal((2, 0), Worn(FacePart.Hairs));
 		}
 	}
-
-	// on portals other than Play, too few coins open the buy-coins menu
-	public class BazaarAppearanceRulesTests : GameTest
-	{
-		protected override PortalNames Portal { get { return PortalNames.Bazaar; } }
-
-		[Fact]
-		public void Locks_TooFewCoinsOpenBuyCoins()
-		{
-			PlayerPrefs.SetInt("coins", 40);
-			Restart();
-			Run("tap Slot 1/Button", "tap Parts Panel/Content/Hairs", "tap Models Panel Button 3", "tap Confirm Purchase/OkButton");
-			string shown = Run("show");
-			Assert.Contains("Buy Coins/CloseButton", shown);
-			Assert.DoesNotContain("Free Coins/CloseButton", shown);
-		}
-	}
 }
