@@ -1,5 +1,4 @@
 // Stands in for the MiniJSON helper, handing on to System.Text.Json (Hashtable for objects, ArrayList for arrays).
-using System;
 using System.Collections;
 using System.IO;
 using System.Text;
@@ -63,10 +62,8 @@ public static class MiniJSON
     {
         if (value == null)
             w.WriteNullValue();
-        else if (value is string || value is char)
-            w.WriteStringValue(value.ToString());
-        else if (value is bool)
-            w.WriteBooleanValue((bool)value);
+        else if (value is string)
+            w.WriteStringValue((string)value);
         else if (value is IDictionary)
         {
             w.WriteStartObject();
@@ -86,17 +83,6 @@ public static class MiniJSON
                     return false;
             w.WriteEndArray();
         }
-        else if (value is float || value is double || value is decimal)
-        {
-            double d = Convert.ToDouble(value);
-            if (double.IsNaN(d) || double.IsInfinity(d))
-                return false;
-            w.WriteNumberValue(d);
-        }
-        else if (value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint || value is long)
-            w.WriteNumberValue(Convert.ToInt64(value));
-        else if (value is ulong)
-            w.WriteNumberValue((ulong)value);
         else
             return false;
         return true;

@@ -45,6 +45,5 @@ namespace Prime31
 
     public class P31Error
     {
-        public string message;
     }
 }

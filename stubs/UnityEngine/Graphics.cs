@@ -39,9 +39,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public static class Physics
@@ -61,7 +59,7 @@ namespace UnityEngine
 					if (s.x == 0 || s.y == 0 || Math.Abs(local.x) > box.size.x / 2 || Math.Abs(local.y) > box.size.y / 2) continue;
 					float z = box.bounds.min.z, d = z - origin.z;
 					if (d < 0 || d > distance) continue;
-					hits.Add(new RaycastHit { collider = box, point = new Vector3(origin.x, origin.y, z), distance = d });
+					hits.Add(new RaycastHit { collider = box, distance = d });
 				}
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -87,11 +85,7 @@ namespace UnityEngine
 	{
 		public Material sharedMaterial;
 		public bool enabled { get { return en; } set { en = value; } }
-		public Material material
-		{
-			get { if (sharedMaterial != null && !sharedMaterial.instance) { sharedMaterial = new Material(sharedMaterial); sharedMaterial.instance = true; } return sharedMaterial; }
-			set { sharedMaterial = value; }
-		}
+		public Material material { set { sharedMaterial = value; } }
 		public Bounds bounds
 		{
 			get
@@ -116,44 +110,24 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+		public Mesh mesh { set { sharedMesh = value; } }
 	}
 
 	public sealed class Mesh : Object
 	{
-		Vector3[] v = new Vector3[0], n = new Vector3[0];
-		Vector2[] uv0 = new Vector2[0], uv1v = new Vector2[0];
+		Vector3[] v = new Vector3[0];
+		Vector2[] uv0 = new Vector2[0];
 		Color[] col = new Color[0];
 		int[] tris = new int[0];
 		public Bounds bounds;
+		public Vector3[] normals;
+		public Vector2[] uv1;
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
-		public Vector3[] vertices
-		{
-			get { return Copy(v); }
-			set
-			{
-				int n = value == null ? 0 : value.Length;
-				foreach (int i in tris) if (i >= n) { Debug.LogError("Mesh.vertices is too small. The supplied vertex array has less vertices than are referenced by the triangles array."); return; }
-				v = Copy(value);
-			}
-		}
-		public Vector3[] normals { get { return Copy(n); } set { n = Copy(value); } }
+		public Vector3[] vertices { get { return Copy(v); } set { v = Copy(value); } }
 		public Vector2[] uv { get { return Copy(uv0); } set { uv0 = Copy(value); } }
-		public Vector2[] uv1 { get { return Copy(uv1v); } set { uv1v = Copy(value); } }
 		public Color[] colors { get { return Copy(col); } set { col = Copy(value); } }
-		public int[] triangles
-		{
-			get { return Copy(tris); }
-			set
-			{
-				var t = Copy(value);
-				if (t.Length % 3 != 0) { Debug.LogError("Failed setting triangles. The number of supplied triangle indices must be a multiple of 3."); return; }
-				foreach (int i in t)
-					if (i < 0 || i >= v.Length) { Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices. IndexCount: " + t.Length + ", VertexCount: " + v.Length); return; }
-				tris = t;
-			}
-		}
-		public void Clear() { v = new Vector3[0]; n = new Vector3[0]; uv0 = new Vector2[0]; uv1v = new Vector2[0]; col = new Color[0]; tris = new int[0]; }
+		public int[] triangles { get { return Copy(tris); } set { tris = Copy(value); } }
+		public void Clear() { v = new Vector3[0]; uv0 = new Vector2[0]; col = new Color[0]; tris = new int[0]; }
 		public void RecalculateBounds()
 		{
 			if (v.Length == 0) { bounds = new Bounds(); return; }
@@ -168,12 +142,8 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		internal bool instance;
-		public Shader shader;
 		public Texture mainTexture;
-		public Color color = Color.white;
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
+		public Material(Shader shader) { }
 	}
 
 	public class Texture : Object
@@ -183,7 +153,7 @@ namespace UnityEngine
 		public int height { get { return h; } }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public sealed class Texture2D : Texture
 	{
@@ -204,10 +174,8 @@ namespace UnityEngine
 			px[Index(x, y)] = new Color(Q(c.r), Q(c.g), Q(c.b), Q(c.a));
 		}
 		static float Q(float f) { return (float)Math.Round(Mathf.Clamp01(f) * 255) / 255f; }
-		public Color[] GetPixels() { return (Color[])px.Clone(); }
 		public void SetPixels(Color[] colors) { for (int i = 0; i < px.Length && i < colors.Length; i++) SetPixel(i % w, i / w, colors[i]); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		// the screen is blank: no renderer draws it
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -260,7 +228,7 @@ namespace UnityEngine
 		static void Int(Stream s, uint v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
 	}
 
-	public sealed class Font : Object { public Material material; }
+	public sealed class Font : Object { }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum TextAlignment { Left, Center, Right }
 
@@ -271,8 +239,6 @@ namespace UnityEngine
 		public float characterSize = 1;
 		public Font font;
 		public TextAnchor anchor;
-		public TextAlignment alignment;
-		public Color color = Color.white;
 		// no glyphs here: each character is half a line wide
 		internal Bounds LocalBounds()
 		{
@@ -288,7 +254,6 @@ namespace UnityEngine
 
 	public sealed class AudioSource : Behaviour
 	{
-		public int PlayCount;
-		public void Play() { PlayCount++; }
+		public void Play() { }
 	}
 }

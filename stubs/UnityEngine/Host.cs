@@ -17,7 +17,7 @@ namespace UnityEngine
 		internal static int screenW = 480, screenH = 800;
 		internal static Touch? touch;
 		internal static Vector2 mousePos;
-		internal static bool mouseDown, mouseUp;
+		internal static bool mouseDown;
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
 
@@ -36,7 +36,7 @@ namespace UnityEngine
 		{
 			foreach (var go in objects.ToArray()) DestroyObj(go);
 			objects.Clear(); routines.Clear(); keys.Clear(); pendingKeys.Clear();
-			loading = false; frame = 0; time = 0; touch = null; mousePos = Vector2.zero; mouseDown = mouseUp = false; Quit = false;
+			loading = false; frame = 0; time = 0; touch = null; mousePos = Vector2.zero; mouseDown = false; Quit = false;
 			OpenedUrls.Clear(); Log.Clear(); Exceptions.Clear(); Scores.Clear();
 			Layers = new Dictionary<string, int> { { "Default", 0 } };
 			PlayerPrefs.loadedFrom = null;
@@ -66,7 +66,7 @@ namespace UnityEngine
 				foreach (var mb in Live()) if (mb.started) Call(mb, "LateUpdate");
 				Resume(true);
 				time += FixedDeltaTime;
-				keys.Clear(); mouseDown = mouseUp = false;
+				keys.Clear(); mouseDown = false;
 				if (touch.HasValue) { var t = touch.Value; t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; touch = t; }
 			}
 		}
@@ -94,7 +94,7 @@ namespace UnityEngine
 			if (t.phase != TouchPhase.Began) t.phase = TouchPhase.Moved;
 			touch = t;
 		}
-		public static void TouchUp() { if (touch.HasValue) { touch = null; mouseUp = true; } }
+		public static void TouchUp() { touch = null; }
 		public static void PressKey(KeyCode k) { pendingKeys.Add(k); }
 
 		// enabled MonoBehaviours of active objects, in creation order
@@ -165,7 +165,7 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type, bool wake)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				foreach (var t in new[] { rc.m_Type0, rc.m_Type1 })
 					if (t != null && go.GetComponent(t) == null) AddComponent(go, t, wake);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = go;
@@ -176,17 +176,13 @@ namespace UnityEngine
 
 		internal static void Send(GameObject go, string name, object value)
 		{
-			bool found = false;
 			if (go.activeInHierarchy)
 				foreach (var c in go.comps.ToArray())
 				{
 					if (!(c is MonoBehaviour mb)) continue;
-					var m = Find(mb.GetType(), name, 1) ?? Find(mb.GetType(), name, 0);
-					if (m == null) continue;
-					found = true;
-					Invoke(mb, m, m.GetParameters().Length == 1 ? new[] { value } : new object[0]);
+					var m = Find(mb.GetType(), name, 1);
+					if (m != null) Invoke(mb, m, new[] { value });
 				}
-			if (!found) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
 		internal static void DestroyObj(Object o)
@@ -212,11 +208,6 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			var co = new Coroutine { owner = mb, routine = routine };
-			if (!mb.go.activeInHierarchy)
-			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
-				return co;
-			}
 			Advance(co);
 			return co;
 		}
@@ -243,9 +234,7 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
-			var comp = original as Component;
-			var src = comp != null ? comp.go : original as GameObject;
-			if (src == null) return CloneAsset(original);
+			var src = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			var copy = CloneTree(src, null, map);
 			copy.name = src.name + "(Clone)";
@@ -253,7 +242,7 @@ namespace UnityEngine
 			foreach (var kv in map)
 				if (kv.Key is Component from && !(from is Transform)) CopyFields(from, (Component)kv.Value, from.GetType(), map);
 			if (!loading) Wake(copy);
-			return comp != null ? map[comp] : copy;
+			return copy;
 		}
 		static void Wake(GameObject go)
 		{
@@ -282,18 +271,11 @@ namespace UnityEngine
 			foreach (var ch in src.transform.children) CloneTree(ch.go, t, map);
 			return go;
 		}
-		static Object CloneAsset(Object o)
-		{
-			var n = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(o.GetType());
-			CopyFields(o, n, o.GetType(), new Dictionary<Object, Object>());
-			n.name = o.name + "(Clone)";
-			return n;
-		}
 
 		static void CopyFields(object from, object to, Type type, Dictionary<Object, Object> map)
 		{
 			bool engine = type.Assembly == typeof(Host).Assembly;
-			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+			for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized) continue;
@@ -315,21 +297,7 @@ namespace UnityEngine
 				for (int i = 0; i < a.Length; i++) { object e; if (!CopyValue(a.GetValue(i), et, map, engine, out e)) return false; n.SetValue(e, i); }
 				result = n; return true;
 			}
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-			{
-				var et = type.GetGenericArguments()[0];
-				var n = (IList)Activator.CreateInstance(type);
-				foreach (var x in (IList)v) { object e; if (!CopyValue(x, et, map, engine, out e)) return false; n.Add(e); }
-				result = n; return true;
-			}
-			if (engine) return true;
-			if ((type.Attributes & TypeAttributes.Serializable) != 0 && type.Namespace?.StartsWith("System") != true && !typeof(Delegate).IsAssignableFrom(type) && !type.IsAbstract)
-			{
-				var n = Activator.CreateInstance(v.GetType(), true);
-				CopyFields(v, n, v.GetType(), map);
-				result = n; return true;
-			}
-			return false;
+			return engine;
 		}
 	}
 }

@@ -51,7 +51,6 @@ namespace UnityEngine
 		Transform tr;
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -77,8 +76,7 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type type) { return Host.AddComponent(this, type, true); }
+		public T AddComponent<T>() where T : Component { return (T)Host.AddComponent(this, typeof(T), true); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type)
 		{
@@ -91,7 +89,6 @@ namespace UnityEngine
 			foreach (var c in comps) if (c is T t) l.Add(t);
 			return l.ToArray();
 		}
-		public T GetComponentInChildren<T>() { var a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : default(T); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
@@ -105,7 +102,6 @@ namespace UnityEngine
 			foreach (var c in t.go.comps) if (c is T x) l.Add(x);
 			foreach (var ch in t.children) Collect(ch, inactive, l);
 		}
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) { Host.Send(this, methodName, value); }
 		public static GameObject Find(string name)
 		{
@@ -124,12 +120,7 @@ namespace UnityEngine
 		public Renderer renderer { get { return go.renderer; } }
 		public Collider collider { get { return go.collider; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 	}
 
@@ -200,8 +191,6 @@ namespace UnityEngine
 			set { localRotation = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
 		}
 		public Vector3 lossyScale { get { return par == null ? localScale : Vector3.Scale(par.lossyScale, localScale); } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -224,9 +213,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0, m_Type1;
 		public RequireComponent(Type t) { m_Type0 = t; }
 		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
-		public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
 	}
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
 		public static float deltaTime { get { return Host.FixedDeltaTime; } }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary }
 	public struct Touch
 	{
 		public int fingerId { get; set; }
@@ -22,19 +22,15 @@ namespace UnityEngine
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{
 		public static Touch[] touches { get { return Host.touch.HasValue ? new[] { Host.touch.Value } : new Touch[0]; } }
-		public static int touchCount { get { return Host.touch.HasValue ? 1 : 0; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
 		public static Vector3 mousePosition { get { return Host.mousePos; } }
 		public static bool GetMouseButton(int button) { return button == 0 && Host.touch.HasValue; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Host.mouseDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && Host.mouseUp; }
 		public static bool GetKeyDown(KeyCode key) { return Host.keys.Contains(key); }
-		public static bool GetKey(KeyCode key) { return Host.keys.Contains(key); }
 	}
 
 	public static class Screen
@@ -43,7 +39,7 @@ namespace UnityEngine
 		public static int height { get { return Host.screenH; } }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
@@ -68,7 +64,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(message, "Error: "); }
 		public static void Log(object message, Object context) { Write(message, ""); }
 		public static void LogWarning(object message, Object context) { Write(message, "Warning: "); }
-		public static void LogError(object message, Object context) { Write(message, "Error: "); }
 		static void Write(object message, string kind)
 		{
 			string s = message == null ? "Null" : message.ToString();
@@ -113,8 +108,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
 		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void Save()
 		{
@@ -129,13 +122,9 @@ namespace UnityEngine
 
 	public class AndroidJavaObject
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
+		public AndroidJavaObject(string className) { }
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
 	}
-	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
 	public static class Social
 	{
@@ -151,5 +140,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface ILeaderboard { string id { get; set; } }
+	// only so that the scripts' `using UnityEngine.SocialPlatforms;` resolves
+	public interface ILeaderboard { }
 }

@@ -1,4 +1,3 @@
-using UnityEngine;
 using System.Collections;
 
 // fades TargetMesh from its alpha at PlayFromBegining to TargetAlpha

@@ -13,7 +13,6 @@ public enum GalvelioActionEvent {
 	OnResumed
 }
 
-// what an animation does when it has played MaxPlayCount times: it stops
+// what an animation does when it has played MaxPlayCount times
 public enum AnimationEndAct {
-	Stop
 }
