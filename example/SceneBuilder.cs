@@ -309,7 +309,8 @@ namespace Example
 			coins.rateCoins = 100;
 			coins.videoCoins = 30;
 			coins.dailyCoins = 50;
-			coins.facebookShareCoins = 100;
+			coins.facebookShareCoins = 80;
+			coins.twitterShareCoins = 70;
 			coins.minReward = 20;
 			coins.maxReward = 60;
 			coins.GiveAwayTime = 6;

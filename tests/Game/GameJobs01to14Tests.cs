@@ -114,12 +114,15 @@ namespace Tests.Game
 		[Fact]
 		public void G08_ALockedColourAsksWithSwatchAndPriceThenOkBuysAndWearsIt()
 		{
-			Run("tap Slot 1/Button", "tap Parts Panel/Content/Hairs", "tap Models Panel/PalleteButton", "tap Colors Panel Button 3");
+			// the palette after a refused model opens the worn model's colours
+			Run("tap Slot 1/Button", "tap Parts Panel/Content/Hairs", "tap Models Panel Button 3", "tap Confirm Purchase/CancelButton");
+			Run("tap Models Panel/PalleteButton", "tap Colors Panel Button 3");
 			Assert.Contains("Confirm Purchase/Price Line/Price: 50", Run("show"));
 			Assert.True(Obj("Confirm Purchase/Colour").activeSelf);
 			Run("tap Confirm Purchase/OkButton");
 			Assert.Equal(150, Coins);
 			Assert.Equal((0, 2), Worn(FacePart.Hairs));
+			Assert.False(ItemsInfo.Instance.IsItemPurchased("Hairs1"));
 			Assert.DoesNotContain("(locked)", Run("show"));
 		}
 

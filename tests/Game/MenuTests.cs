@@ -51,6 +51,9 @@ namespace Tests.Game
 			Assert.Contains("Parts Panel/Content/Hairs", Run("show"));
 			Run("key escape");
 			Assert.Contains("Content/Slot 1/Button", Run("show"));
+			Run("drag Character Select/Area -200 0", "wait 0.6", "drag Character Select/Area -200 0", "wait 0.6", "tap Slot 3/Button", "key escape");
+			Assert.DoesNotContain("alert:", Run("show"));
+			Assert.False(UIManager.Instance.confirmPurchase.IsActive);
 			Run("key escape");
 			Assert.Contains("alert: Quit Game - Are you sure? [NO/YES]", Run("show"));
 			Run("alert YES");

@@ -9,7 +9,8 @@ namespace Tests.Game
 {
 	// G18-G21, G24, G25: the screenshot, saving and sharing it, and the ads' room; then the share's branches.
 	// The example's scene: the body stands at (0, 60) (110 with the ad's 50), at (0, 120) scaled 0.7 for the screenshot;
-	// images are named MakeUp-N.png; a first share pays facebookCoins = 100 on the message board; 200 coins at first.
+	// images are named MakeUp-N.png; a first share pays facebookShareCoins = 80 (a Twitter share twitterShareCoins = 70)
+	// on the message board; 200 coins at first.
 	public class SharingTests : GameTest
 	{
 		const string Post = "My new make-up!";
@@ -44,9 +45,9 @@ namespace Tests.Game
 			Pass(0.6f);
 			string shown = Run("show");
 			Assert.Contains("Message Board/English/Line 1: Sharing is caring!", shown);
-			Assert.Contains("Message Board/English/Line 2: You are rewarded 100", shown);
+			Assert.Contains("Message Board/English/Line 2: You are rewarded 80", shown);
 			Assert.Contains("Parts Panel/Content/Hairs", shown);
-			Assert.Equal(300, Coins);
+			Assert.Equal(280, Coins);
 			Assert.False(ItemsInfo.Instance.FreeCoinIsAvailable(FreeCoinType.SharePicture));
 		}
 
@@ -60,8 +61,8 @@ namespace Tests.Game
 			Assert.Equal(Post + Environment.NewLine + PlayLink, File.ReadAllText(Outbox("twitter-1.txt")));
 			Assert.True(File.Exists(Outbox("twitter-1.png")));
 			Pass(0.6f);
-			Assert.Contains("Message Board/English/Line 2: You are rewarded 100", Run("show"));
-			Assert.Equal(300, Coins);
+			Assert.Contains("Message Board/English/Line 2: You are rewarded 70", Run("show"));
+			Assert.Equal(270, Coins);
 		}
 
 		[Fact]
@@ -115,7 +116,7 @@ namespace Tests.Game
 				Assert.Contains("Line 1: Thanks for sharing", shown);
 				Assert.Contains("Line 2: You already got the coins", shown);
 			}
-			Assert.Equal(300, Coins);
+			Assert.Equal(280, Coins);
 			Assert.True(File.Exists(Outbox("facebook-2.txt")) && File.Exists(Outbox("twitter-1.txt")));
 			Run("tap ScreenshotButton", "tap SaveButton");
 			Assert.DoesNotContain("logged in", Run("tap TwitterButton"));

@@ -24,6 +24,9 @@ namespace Tests.Game
 				Assert.InRange(s.position.x, -80.01f, 80.01f);
 				Assert.InRange(s.position.y, 110 + 40 - 30.01f, 110 + 40 + 30.01f);
 			}
+			// the outline's last edge, the bottom, sparkles too
+			Assert.Contains(Enumerable.Range(0, 40).SelectMany(i => { Pass(0.2f); return Sparkles().ToList(); }),
+				s => !s.name.StartsWith("Tiny") && s.position.y < 120.01f && s.position.x < 79.99f);
 			Run("tap ScreenshotButton");
 			Pass(1);
 			Assert.Empty(Sparkles());

@@ -369,7 +369,7 @@ public class UIManager : MonoBehaviour
             if (ItemsInfo.Instance.FreeCoinIsAvailable(FreeCoinType.SharePicture))
             {
                 ItemsInfo.Instance.FreeCoinsUsed(FreeCoinType.SharePicture);
-                messageBoard.ActivateForShare(CoinsSettings.Instance.facebookCoins);
+                messageBoard.ActivateForShare(CoinsSettings.Instance.twitterShareCoins);
             }
             else
             {
@@ -421,7 +421,7 @@ public class UIManager : MonoBehaviour
             if (ItemsInfo.Instance.FreeCoinIsAvailable(FreeCoinType.SharePicture))
             {
                 ItemsInfo.Instance.FreeCoinsUsed(FreeCoinType.SharePicture);
-                messageBoard.ActivateForShare(CoinsSettings.Instance.facebookCoins);
+                messageBoard.ActivateForShare(CoinsSettings.Instance.facebookShareCoins);
             }
             else
             {
@@ -754,6 +754,7 @@ public class UIManager : MonoBehaviour
 
     public void ShowColorsMenu()
     {
+        modelIndex = GameController.Instance.GetSelectedModelIndex(partIndex);
         BringColorsMenu(modelIndex);
     }
 
@@ -918,6 +919,10 @@ public class UIManager : MonoBehaviour
                 else if (buyCoinsMenu.IsActive)
                 {
                     buyCoinsMenu.Close();
+                }
+                else if (confirmPurchase.IsActive)
+                {
+                    confirmPurchase.Close();
                 }
                 else if (characterSelectMenu.IsActive == false)
                 {

@@ -37,7 +37,7 @@ public class SparkleGenerator : MonoBehaviour
 		if(time >= GeneralSettings.Instance.sparkleGeneratorSleepTime)
 		{
 			time = 0;
-			int st = UnityEngine.Random.Range(0, points.Length-2);
+			int st = UnityEngine.Random.Range(0, points.Length-1);
 			var begin = points[st];
 			var end = points[st + 1];
 			float rate = UnityEngine.Random.value;
