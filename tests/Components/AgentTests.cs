@@ -116,9 +116,8 @@ namespace Tests.Components
 			board.ReportElement(100);
 			Assert.Equal(100, Host.Scores["best"]);
 			Assert.True(board.isLastElementReported());
-			var custom = Add<Customboard>("custom");
-			Assert.Equal(0, custom.GetBestElement());
-			Assert.False(custom.isLastElementReported());
+			board.ReportElement(500);
+			Assert.Equal(500, board.GetBestElement());
 		}
 	}
 }

@@ -28,6 +28,10 @@ namespace Tests.Components
 			Assert.Equal(-1, MathHelp.Sin(-Mathf.PI / 2), 1e-4f);
 			Assert.Equal(0.5f, MathHelp.Cos(2 * Mathf.PI + Mathf.PI / 3), 1e-4f);
 			Assert.Equal(-1, MathHelp.Cos(Mathf.PI), 1e-4f);
+			// more than a turn below zero
+			Assert.Equal(-1, MathHelp.Sin(-450 * Mathf.Deg2Rad), 1e-4f);
+			Assert.Equal(0.5f, MathHelp.Cos(-420 * Mathf.Deg2Rad), 1e-4f);
+			Assert.Empty(Host.Log);
 			// between two table entries (7.5 degrees apart)
 			Assert.Equal(Mathf.Sin(0.3f), MathHelp.Sin(0.3f), 0.003f);
 		}

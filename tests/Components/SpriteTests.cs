@@ -94,6 +94,12 @@ namespace Tests.Components
 			Assert.False(anim.isPlaying);
 			Assert.Equal(frames[2], quad.UVCoord);
 			Assert.Equal(new[] { GalvelioActionEvent.OnPlayFromBegining, GalvelioActionEvent.OnEnded }, events);
+			// ping-pong: after its end it plays back to the first frame
+			anim.PingPongLoop = true;
+			anim.MaxPlayCount = 2;
+			anim.PlayFromBegining();
+			Host.Wait(1);
+			Assert.Equal(frames[0], quad.UVCoord);
 		}
 
 		// --- the flow-action rules (GalvelioFlowAction), through the game's MoveTo ---

@@ -69,6 +69,14 @@ namespace Tests.Components
 			Pts(Glyphs(text), 0, -20, 12, -20, 6, -45);
 			text.Alignment = TextAlignment.Right;
 			Pts(Glyphs(text), 0, -20, 12, -20, 12, -45);
+			// advances A 10, B 8, C 10, space 6: "A" and the wrapped "BC" both end at 18
+			var chars = text.TargetFont.Characters;
+			chars[0].Advance = 10; chars[1].Advance = 8; chars[2].Advance = 10;
+			text.TargetFont.SpaceDistance = 6;
+			text.WordWrap = Text2DWrapMode.WordWrap;
+			text.WordWrapWidth = 30;
+			text.Text = "A BC";
+			Pts(Glyphs(text), 8, -20, 0, -45, 8, -45);
 		}
 
 		[Fact]
@@ -80,6 +88,10 @@ namespace Tests.Components
 			Pts(MeshOf(text).vertices, 0, -40, 0, 0, 20, 0, 20, -40);
 			// advances 12, space 5 and tab 20, all doubled
 			Assert.Equal(146, text.GetStringWidth("AB C\tD"));
+			// the character distance too: "AB" measures up to where the next glyph is laid
+			text.CharacterDistanceMultiplyer = 1.5f;
+			text.Text = "ABA";
+			Assert.Equal(Glyphs(text)[2].x, text.GetStringWidth("AB"), 3);
 		}
 	}
 }

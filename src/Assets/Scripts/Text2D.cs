@@ -496,12 +496,13 @@ public class Text2D : MonoBehaviour
                             {
                                 for (int i = next_char_index - 1; i >= last_space; i--)
                                 {
-                                    line_len -= text_quads[i].Size.x;
+                                    line_len -= TargetFont[current_line[char_id - next_char_index + i]].Advance * _Size * _CharDistanceMultiplyer;
                                     text_quads.RemoveAt(i);
                                     text_coords.RemoveAt(i);
                                 }
                                 char_id -= next_char_index - last_space;
                                 next_char_index -= next_char_index - last_space;
+                                line_len -= SpaceDistance;
                                 line_widths.Insert(current_line_index, line_len);
                                 line_indices.Insert(current_line_index + 1, next_char_index);
                                 current_char = current_line[char_id];
@@ -618,7 +619,7 @@ public class Text2D : MonoBehaviour
                         break;
                     default:
                         {
-                            ret += TargetFont[ch].Advance * _Size;  
+                            ret += TargetFont[ch].Advance * _Size * _CharDistanceMultiplyer;  
                         }
                         break;
                 }

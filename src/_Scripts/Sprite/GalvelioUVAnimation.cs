@@ -64,7 +64,7 @@ public class UVAAnim : GalvelioActionCare {
 			return;
 		}
 
-		_Flow += Time.deltaTime * (1 / CurrentAnimation.Duration);
+		_Flow += Time.deltaTime * (1 / CurrentAnimation.Duration) * _Direction;
 		_Flow = Mathf.Clamp01(_Flow);
 
 		MeshCare.LockMesh();

@@ -24,7 +24,7 @@ public class GCLeaderboard : iLeaderboard {
 		Social.ReportScore (val, RefrenceName, delegate(bool result) {
 			if (result)
 			{
-				last_value_to_report=-1;
+				last_value_to_report=-(int)val;
 			}
 			else
 			{

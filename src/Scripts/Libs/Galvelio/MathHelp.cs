@@ -34,7 +34,7 @@ public class MathHelp {
 			radian=DecimalPart((radian/(2*Mathf.PI)))*Mathf.PI*2;
 		}
 		else if (radian<0) {
-			radian=(IntegerPart(radian/(2*Mathf.PI))+1)*Mathf.PI*2+radian;
+			radian=(1-IntegerPart(radian/(2*Mathf.PI)))*Mathf.PI*2+radian;
 		}
 		float MapPos=radian/MapStep;
 		
@@ -53,7 +53,7 @@ public class MathHelp {
 			radian=DecimalPart((radian/(2*Mathf.PI)))*Mathf.PI*2;
 		}
 		else if (radian<0) {
-			radian=(IntegerPart(radian/(2*Mathf.PI))+1)*Mathf.PI*2+radian;
+			radian=(1-IntegerPart(radian/(2*Mathf.PI)))*Mathf.PI*2+radian;
 		}
 		float MapPos=radian/MapStep;
 		
