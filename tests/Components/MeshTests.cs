@@ -74,6 +74,8 @@ namespace Tests.Components
 			Assert.Equal(new[] { g, r, r, g }, MeshOf(quad).colors);
 			quad.ColorMode = QuadMeshColor.Individual;
 			Assert.Equal(new[] { r, g, b, y }, MeshOf(quad).colors);
+			quad.SetVertexColors(new[] { y, y, y, y });
+			Assert.Equal(new[] { y, y, y, y }, MeshOf(quad).colors);
 		}
 
 		// --- C2 QuadSetMesh ---
@@ -105,6 +107,13 @@ namespace Tests.Components
 			set.Offset = new Vector2(8, 4);
 			// the point Offset away from the bounds' centre lands on the origin
 			At(MeshOf(set).vertices[0], -28, -14);
+			// at MeshScale 2 the top right corner of the doubled quad still lands on the origin
+			set.Quads = new[] { Q(40, 20) };
+			set.Anchor = AnchorPoint.TopRight;
+			set.MeshScale = new Vector2(2, 2);
+			Pts(MeshOf(set).vertices, -80, -40, -80, 0, 0, 0, 0, -40);
+			set.Quads = new[] { Q(40, 20) };
+			Pts(MeshOf(set).vertices, -80, -40, -80, 0, 0, 0, 0, -40);
 		}
 
 		[Fact]
@@ -171,6 +180,8 @@ namespace Tests.Components
 			var uv = mesh.uv;
 			for (int i = 0; i < v.Length; i++)
 				At(uv[i], 0.5f + v[i].x / 100, 0.5f + v[i].y / 100, 0.01f);
+			arc.SetCoords(0, new Rect(0, 0, 0.5f, 0.5f), 0);
+			At(MeshOf(arc).uv[1], 0.5f, 0.25f, 0.01f);
 		}
 
 		[Fact]
@@ -253,6 +264,12 @@ namespace Tests.Components
 			// the anchor moves the polygon by a part of its size: half of it for the middle centre
 			custom.Anchor = AnchorPoint.MiddleCenter;
 			Pts(MeshOf(custom).vertices, 0, 0, 0, 100, 200, 100, 200, 0);
+			// at MeshScale 2 the part is of the doubled size, and the UVs still span the rect
+			custom.Vertices = new[] { new Vector3(0, 0), new Vector3(0, 60), new Vector3(60, 60), new Vector3(20, 30), new Vector3(60, 0) };
+			custom.MeshScale = new Vector2(2, 2);
+			custom.UVCoord = new Rect(0, 0, 1, 1);
+			Pts(MeshOf(custom).vertices, -60, -60, -60, 60, 60, 60, -20, 0, 60, -60);
+			Pts(MeshOf(custom).uv, 0, 0, 0, 1, 1, 1, 1 / 3f, 0.5f, 1, 0);
 		}
 
 		[Fact]
@@ -290,6 +307,7 @@ namespace Tests.Components
 		{
 			var spline = Add<SplineMesh>();
 			spline.SplinePoints = (Vector2[])Arch.Clone();
+			Assert.Equal(72, MeshOf(spline).triangles.Length); // the points alone build the default strip
 			spline.Quality = 2; // 4 segments: curve points at t = 0, .25, .5, .75, 1
 			var mesh = MeshOf(spline);
 			var v = mesh.vertices;
@@ -305,6 +323,14 @@ namespace Tests.Components
 			Assert.Equal(new[] { 0, 1, 6, 6, 5, 0 }, t[..6]);
 			Assert.Equal(new[] { 3, 4, 9, 9, 8, 3 }, t[18..]);
 			At(spline.MeshLocalBounds.center, 50, 25);
+			// a copy holds the points and builds the same strip when it wakes
+			var copy = ((GameObject)UnityEngine.Object.Instantiate(spline.gameObject)).GetComponent<SplineMesh>();
+			Assert.Equal(v, MeshOf(copy).vertices);
+			Assert.Equal(t, MeshOf(copy).triangles);
+			// a straight stretch keeps its width at every point
+			spline.SplinePoints = new[] { new Vector2(0, 0), new Vector2(40, 0), new Vector2(80, 0) };
+			spline.StrokeWidth = 8;
+			Pts(MeshOf(spline).vertices, 0, 4, 20, 4, 40, 4, 60, 4, 80, 4, 0, -4, 20, -4, 40, -4, 60, -4, 80, -4);
 		}
 
 		[Fact]

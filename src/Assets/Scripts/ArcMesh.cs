@@ -333,7 +333,7 @@ public class ArcMesh : GalvelioMeshCare
     public override void SetCoords(int index, Rect texture_rect, float rotation)
     {
         SetUVCoordsSoft(index, texture_rect, rotation);
-        UpdateColors();
+        UpdateCoords();
     }
     public override void SetUVCoordsSoft(int index, Rect texture_rect, float rotation)
     {

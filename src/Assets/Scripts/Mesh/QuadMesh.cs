@@ -316,6 +316,7 @@ public class QuadMesh : GalvelioMeshCare
 	public override void SetVertexColors (Color[] colors)
 	{
 		_Colors = colors;
+		UpdateColors();
 	}
 
 	public override void SetVertexColorSoft (Color[] colors)

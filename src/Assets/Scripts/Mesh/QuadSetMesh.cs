@@ -245,8 +245,8 @@ public class QuadSetMesh : GalvelioMeshCare
 			int vertexIndex = 0;
 			for(int i=0; i<QuadsCount; i++)
 			{
-				vertices[vertexIndex].x = _QuadOffsets[i].x * _GlobalScale.x - _LocalBounds.center.x + _anchor.x * _LocalBounds.size.x * _GlobalScale.x;
-				vertices[vertexIndex].y = _QuadOffsets[i].y * _GlobalScale.y - _LocalBounds.center.y + _anchor.y * _LocalBounds.size.y * _GlobalScale.y;
+				vertices[vertexIndex].x = _QuadOffsets[i].x * _GlobalScale.x - _LocalBounds.center.x + _anchor.x * _LocalBounds.size.x;
+				vertices[vertexIndex].y = _QuadOffsets[i].y * _GlobalScale.y - _LocalBounds.center.y + _anchor.y * _LocalBounds.size.y;
 				vertices[vertexIndex+1].x = vertices[vertexIndex].x;
 				vertices[vertexIndex+1].y = vertices[vertexIndex].y + _QuadSizes[i].y * _GlobalScale.y;
 				vertices[vertexIndex+2].x = vertices[vertexIndex+1].x + _QuadSizes[i].x * _GlobalScale.x;
@@ -500,7 +500,8 @@ public class QuadSetMesh : GalvelioMeshCare
 		}
 		set {
 			_GlobalScale = value;
-			UpdateVertices();
+			CalculateBounds();
+			UpdateAnchor();
 		}
 	}
 	

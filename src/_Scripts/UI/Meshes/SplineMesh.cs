@@ -72,7 +72,7 @@ public class SplineMesh : GalvelioMeshCare {
 		}
 		set{
 			_ControlPoints = value;
-			UpdateSpline(false);
+			UpdateSpline();
 		}
 	}
 
@@ -241,11 +241,9 @@ public class SplineMesh : GalvelioMeshCare {
 
 		for (int i = 1; i < _poCount - 1; i++)
 		{	
-			Vector3 vec2 = ( _SplinePoints[i + 1] - _SplinePoints[i] ).normalized, 
-					vec1 = ( _SplinePoints[i - 1] - _SplinePoints[i] ).normalized, 
-					vec3 = (vec2 + vec1).normalized;
+			Vector3 vec3 = ( _SplinePoints[i + 1] - _SplinePoints[i - 1] ).normalized;
 
-			sptangents[i] = vec3;
+			sptangents[i] = new Vector3( -vec3.y, vec3.x, 0);
 
 			// Prevent upside changing
 			if (Vector3.Dot(sptangents[i], sptangents[i - 1]) < - 0.5){ 
@@ -290,7 +288,7 @@ public class SplineMesh : GalvelioMeshCare {
 		UpdateAnchor();
 		UpdateCoords();
 		UpdateColors();
-		CreateTriangles();
+		UpdateSpline();
 
 		MyFilter.sharedMesh = MyMesh;
 	}

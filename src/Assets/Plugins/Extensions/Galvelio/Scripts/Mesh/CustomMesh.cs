@@ -294,7 +294,7 @@ public class CustomMesh : GalvelioMeshCare
         Vector3[] normals = new Vector3[_Vertices.Length];
         for (int i = 0; i < _Vertices.Length; i++)
         {
-            vert[i] = new Vector3(_Vertices[i].x * _ScaleFactor.x, _Vertices[i].y * _ScaleFactor.y, 0) + new Vector3(_anchor.x * _LocalBounds.size.x * _ScaleFactor.x, _anchor.y * _LocalBounds.size.y * _ScaleFactor.y, 0f);
+            vert[i] = new Vector3(_Vertices[i].x * _ScaleFactor.x, _Vertices[i].y * _ScaleFactor.y, 0) + new Vector3(_anchor.x * _LocalBounds.size.x, _anchor.y * _LocalBounds.size.y, 0f);
             normals[i] = new Vector3(0,0,-1);
         }
         
@@ -336,8 +336,8 @@ public class CustomMesh : GalvelioMeshCare
         }
         for (int i = 0; i < _Vertices.Length; i++)
         {
-            temp[i] = new Vector2(t.x + t.width * ((_Vertices[i].x - _LocalBounds.Left)/_LocalBounds.size.x), 
-                t.y +  t.height * ((_Vertices[i].y - _LocalBounds.Down)/ _LocalBounds.size.y));
+            temp[i] = new Vector2(t.x + t.width * ((_Vertices[i].x * _ScaleFactor.x - _LocalBounds.Left)/_LocalBounds.size.x), 
+                t.y +  t.height * ((_Vertices[i].y * _ScaleFactor.y - _LocalBounds.Down)/ _LocalBounds.size.y));
         }
 
         MyMesh.uv = temp;
