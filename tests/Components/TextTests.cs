@@ -58,6 +58,14 @@ namespace Tests.Components
 			// the whole word CD goes down
 			text.WordWrap = Text2DWrapMode.WordWrap;
 			Pts(Glyphs(text), 0, -20, 12, -20, 0, -45, 12, -45);
+			// B 8 wide, advance 10, space 6: "AB" breaks at the space and, right aligned, ends at 22 as "CA" does
+			var chars = text.TargetFont.Characters;
+			chars[1].Size = new Vector2(8, 20); chars[1].Advance = 10;
+			text.TargetFont.SpaceDistance = 6;
+			text.WordWrapWidth = 25;
+			text.Alignment = TextAlignment.Right;
+			text.Text = "AB CA";
+			Pts(Glyphs(text), 2, -20, 14, -20, 0, -45, 12, -45);
 		}
 
 		[Fact]

@@ -458,7 +458,7 @@ public class Text2D : MonoBehaviour
                             if (line_len > _TextWrapWidth)
                             {
                                 line_len -= SpaceDistance;
-                                line_widths.Insert(current_line_index, line_len - SpaceDistance);
+                                line_widths.Insert(current_line_index, line_len);
                                 line_indices.Insert(current_line_index + 1, next_char_index);
                                 if (line_most < line_len)
                                 {
