@@ -94,6 +94,8 @@ public class ColorButton : MonoBehaviour {
 
 	void Touched(ref TouchAgent.FingerTracker f , TouchAgent.ColliderTouchEvent e){
 
+		if(locked && name != except) return;
+
 		if(fireEventAtDetouch){
 
 			if(e == TouchAgent.ColliderTouchEvent.Touched){

@@ -26,10 +26,9 @@ public class FacebookAgent : MonoBehaviour
 
 	void Awake() {
 
-		facebook = new AndroidJavaObject("com.galvelio.FacebookAgent");
-		facebook.Call("initFacebookAgent",AndroidFacebookAppID,this.gameObject.name);
-		
 		if(_reference == null) {
+			facebook = new AndroidJavaObject("com.galvelio.FacebookAgent");
+			facebook.Call("initFacebookAgent",AndroidFacebookAppID,this.gameObject.name);
 			DontDestroyOnLoad(gameObject);
 			_reference = this;
 		} else {

@@ -167,7 +167,8 @@ public class SourceItem : MonoBehaviour
     public void SetSparklesAlpha(float alpha)
     {
         for (int n = 0; n < sparkleGenerators.Length; n++)
-            sparkleGenerators[n].SetAlpha(alpha);
+			if (sparkleGenerators[n] != null)
+            	sparkleGenerators[n].SetAlpha(alpha);
     }
 }
 

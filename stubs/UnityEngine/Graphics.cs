@@ -123,10 +123,16 @@ namespace UnityEngine
 		public Vector3[] normals;
 		public Vector2[] uv1;
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
-		public Vector3[] vertices { get { return Copy(v); } set { v = Copy(value); } }
+		// as in Unity, vertices fewer than the triangles use, or triangles past the vertices, are refused with an error
+		public Vector3[] vertices { get { return Copy(v); } set { if (Refused(tris, Copy(value).Length)) return; v = Copy(value); } }
 		public Vector2[] uv { get { return Copy(uv0); } set { uv0 = Copy(value); } }
 		public Color[] colors { get { return Copy(col); } set { col = Copy(value); } }
-		public int[] triangles { get { return Copy(tris); } set { tris = Copy(value); } }
+		public int[] triangles { get { return Copy(tris); } set { if (Refused(Copy(value), v.Length)) return; tris = Copy(value); } }
+		static bool Refused(int[] t, int count)
+		{
+			foreach (int i in t) if (i >= count) { Debug.LogError("Mesh: triangles reference vertex " + i + " of " + count); return true; }
+			return false;
+		}
 		public void Clear() { v = new Vector3[0]; uv0 = new Vector2[0]; col = new Color[0]; tris = new int[0]; }
 		public void RecalculateBounds()
 		{

@@ -22,6 +22,7 @@ namespace UnityEngine
 		static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
 
 		public static RuntimePlatform Platform = RuntimePlatform.Android;
+		public static string DeviceModel = "Stand-in Android phone";
 		public static string PersistentDataPath = System.IO.Path.Combine(Environment.CurrentDirectory, "game-data");
 		public static Dictionary<string, int> Layers = new Dictionary<string, int> { { "Default", 0 } };
 		public static float FixedDeltaTime = 1 / 30f;
@@ -40,6 +41,7 @@ namespace UnityEngine
 			OpenedUrls.Clear(); Log.Clear(); Exceptions.Clear(); Scores.Clear();
 			Layers = new Dictionary<string, int> { { "Default", 0 } };
 			PlayerPrefs.loadedFrom = null;
+			DeviceModel = "Stand-in Android phone";
 		}
 		public static void SetScreen(int w, int h) { screenW = w; screenH = h; }
 

@@ -39,7 +39,7 @@ namespace UnityEngine
 		public static int height { get { return Host.screenH; } }
 	}
 
-	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+	public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
@@ -74,7 +74,7 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceModel { get { return "Stand-in Android phone"; } }
+		public static string deviceModel { get { return Host.DeviceModel; } }
 	}
 
 	public static class PlayerPrefs

@@ -45,6 +45,12 @@ namespace Tests.Components
 			agent.SendMessage("Droid_AdmobBannerEvent", Json(new { Banner = "box", Event = (int)AdmobBannerEvent.WillLeaveApplication }));
 			agent.SendMessage("Droid_AdmobBannerEvent", Json(new { Banner = "gone", Event = (int)AdmobBannerEvent.WillPresentScreen }));
 			Assert.Equal(new[] { "bottom DidReceiveAd", "box WillLeaveApplication" }, seen);
+			// on an iPhone a smart banner with no size of its own takes the iPhone's smart size
+			Host.Platform = RuntimePlatform.IPhonePlayer;
+			Host.DeviceModel = "iPhone";
+			var smart = new AdmobBanner("smart", "id3", AdmobBannerSize.SmartPortrait, BannerPositionMagnet.BottomCenter);
+			smart.CalculatePosition(false);
+			At(smart.Position, 0, 430);
 		}
 
 		[Fact]

@@ -22,6 +22,7 @@ namespace Tests.Components
 			quad.UVCoord = new Rect(0, 0, 0.5f, 0.25f);
 			var mesh = MeshOf(quad);
 			Pts(mesh.vertices, -100, -50, -100, 50, 100, 50, 100, -50);
+			At(quad.MeshLocalBounds.center, 0, 0);
 			Assert.Equal(new[] { 0, 1, 2, 0, 2, 3 }, mesh.triangles);
 			Pts(mesh.uv, 0, 0, 0, 0.25f, 0.5f, 0.25f, 0.5f, 0);
 			quad.SolidColor = Color.red;
@@ -93,6 +94,10 @@ namespace Tests.Components
 			Assert.Equal(new[] { 0, 1, 2, 0, 2, 3, 4, 5, 6, 4, 6, 7 }, mesh.triangles);
 			set.Anchor = AnchorPoint.TopLeft;
 			Pts(MeshOf(set).vertices, 0, -20, 0, 0, 10, 0, 10, -20, 10, -15, 10, -5, 40, -5, 40, -15);
+			// a set with no quads yet reads white and takes an alpha
+			var empty = Add<QuadSetMesh>("empty");
+			Assert.Equal(Color.white, empty.SolidColor);
+			empty.SetAlpha(0.5f);
 		}
 
 		[Fact]
@@ -182,6 +187,12 @@ namespace Tests.Components
 				At(uv[i], 0.5f + v[i].x / 100, 0.5f + v[i].y / 100, 0.01f);
 			arc.SetCoords(0, new Rect(0, 0, 0.5f, 0.5f), 0);
 			At(MeshOf(arc).uv[1], 0.5f, 0.25f, 0.01f);
+			At(arc.MeshLocalBounds.center, 0, 0);
+			// an alpha set after the colour was read stays on every vertex
+			Same(Color.white, arc.SolidColor);
+			arc.SetAlpha(0.5f);
+			Assert.Equal(26, MeshOf(arc).colors.Length);
+			Assert.All(MeshOf(arc).colors, c => Same(new Color(1, 1, 1, 0.5f), c));
 		}
 
 		[Fact]
@@ -225,6 +236,7 @@ namespace Tests.Components
 			At(mesh.uv[11], 1, 1);
 			grid.Anchor = AnchorPoint.TopLeft;
 			At(MeshOf(grid).vertices[0], 0, -200);
+			At(grid.MeshLocalBounds.center, 150, -100);
 		}
 
 		[Fact]
@@ -270,6 +282,15 @@ namespace Tests.Components
 			custom.UVCoord = new Rect(0, 0, 1, 1);
 			Pts(MeshOf(custom).vertices, -60, -60, -60, 60, 60, 60, -20, 0, 60, -60);
 			Pts(MeshOf(custom).uv, 0, 0, 0, 1, 1, 1, 1 / 3f, 0.5f, 1, 0);
+			// fewer points take the place of the old ones, with their own triangles and UVs
+			custom.Vertices = new[] { new Vector3(0, 0), new Vector3(0, 60), new Vector3(60, 60), new Vector3(60, 0) };
+			Pts(MeshOf(custom).vertices, -60, -60, -60, 60, 60, 60, 60, -60);
+			Assert.Equal(new[] { 0, 1, 2, 0, 2, 3 }, MeshOf(custom).triangles);
+			Pts(MeshOf(custom).uv, 0, 0, 0, 1, 1, 1, 1, 0);
+			// a mesh with no points yet takes a UV rect and the convex flag
+			var blank = Add<CustomMesh>("blank");
+			blank.UVCoord = new Rect(0, 0, 1, 1);
+			blank.ConvexMesh = false;
 		}
 
 		[Fact]

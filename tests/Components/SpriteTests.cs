@@ -39,6 +39,15 @@ namespace Tests.Components
 			Assert.Equal(1, set.CurrentFrame);
 			set.FrameScaleValue = 2;
 			At(quad.MeshScale, 40, 80);
+			// on a one-quad set the frame goes to its only quad
+			var one = Add<QuadSetMesh>("one");
+			one.Quads = new[] { new QuadSetMesh.QSQuad(new Vector2(1, 1)) };
+			var frames = one.gameObject.AddComponent<UVASet>();
+			frames._TextureCoords = set._TextureCoords;
+			frames._TextureSize = set._TextureSize;
+			frames._TextureOffset = set._TextureOffset;
+			frames.CurrentFrame = 1;
+			Pts(MeshOf(one).uv, 0.5f, 0.5f, 0.5f, 1, 1, 1, 1, 0.5f);
 		}
 
 		[Fact]

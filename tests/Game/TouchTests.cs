@@ -81,6 +81,17 @@ namespace Tests.Game
 			Run("tap ScreenshotButton");
 			Assert.Equal(UIManager.Instance.menuLayer, UIManager.Instance.touchAgent.Culling);
 			Assert.Equal(1 << LayerMask.NameToLayer("menu"), (int)UIManager.Instance.secondCameraTouchAgent.Culling);
+			// off the phone the mouse is the finger: held still after a move it is stationary again
+			Host.Platform = RuntimePlatform.WindowsPlayer;
+			var seen = new List<TouchAgent.TouchEvent>();
+			UIManager.Instance.touchAgent.OnTouchEvent += (ref TouchAgent.FingerTracker f, TouchAgent.TouchEvent e) => seen.Add(e);
+			Host.TouchDown(new Vector2(240, 400));
+			Host.Step();
+			Host.TouchMove(new Vector2(250, 400));
+			Host.Step(2);
+			Host.TouchUp();
+			Host.Step();
+			Assert.Equal(new[] { TouchAgent.TouchEvent.Touched, TouchAgent.TouchEvent.Moved, TouchAgent.TouchEvent.Stationary, TouchAgent.TouchEvent.Detouched }, seen);
 		}
 
 		// ---------------------------------------------------------------- touch rules

@@ -346,7 +346,7 @@ public class ArcMesh : GalvelioMeshCare
     {
         get
         {
-            return new Bounds2D(new Vector2(_anchor.x + _Size.x / 2.0f, _anchor.y + _Size.y / 2.0f), new Vector2(_Size.x, _Size.y));
+            return new Bounds2D(new Vector2(_anchor.x * _Size.x / 2.0f, _anchor.y * _Size.y / 2.0f), new Vector2(_Size.x, _Size.y));
         }
     }
     public override Vector2 MeshScale
@@ -387,7 +387,7 @@ public class ArcMesh : GalvelioMeshCare
 
     public override void SetAlpha(float alpha)
     {
-        if (_Colors == null)
+        if (_Colors == null || _Colors.Length != VertexCount)
         {
             _Colors = new Color[VertexCount];
             for (int i = 0; i < _Colors.Length; i++)

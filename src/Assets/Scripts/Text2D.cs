@@ -502,7 +502,7 @@ public class Text2D : MonoBehaviour
                                 }
                                 char_id -= next_char_index - last_space;
                                 next_char_index -= next_char_index - last_space;
-                                line_len -= SpaceDistance;
+                                line_len -= current_line[char_id - 1] == '\t' ? TabDistance : SpaceDistance;
                                 line_widths.Insert(current_line_index, line_len);
                                 line_indices.Insert(current_line_index + 1, next_char_index);
                                 current_char = current_line[char_id];

@@ -67,12 +67,12 @@ public class AdmobBanner {
 		}
 
 		else if (Application.platform == RuntimePlatform.Android) SSize = new Vector2(AndroidDisplay.WidthPixels, AndroidDisplay.HeightPixels);
-		if (SmartBannerSize == Vector2.zero) SmartBannerSize = new Vector2(AndroidDisplay.WidthPixels, AndroidDisplay.HeightPixels);
+		if (SmartBannerSize == Vector2.zero && Application.platform == RuntimePlatform.Android) SmartBannerSize = new Vector2(AndroidDisplay.WidthPixels, AndroidDisplay.HeightPixels);
 
 		// Obtain Ad Size
 		Vector2 ASize = Vector2.zero;
 
-		ASize = Size == AdmobBannerSize.SmartLandscape || Size == AdmobBannerSize.SmartPortrait ? SmartBannerSize : BannerSize(ls, Size);
+		ASize = (Size == AdmobBannerSize.SmartLandscape || Size == AdmobBannerSize.SmartPortrait) && SmartBannerSize != Vector2.zero ? SmartBannerSize : BannerSize(ls, Size);
 
 		// Vertical position
 		if (Magnet == BannerPositionMagnet.BottomCenter ||

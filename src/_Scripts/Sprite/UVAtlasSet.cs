@@ -42,7 +42,7 @@ public class UVASet : MonoBehaviour {
 		if (_TextureCoords != null && index >= 0 && index < _TextureCoords.Length) {
 			_CurrentFrame = index;
 			MeshCare.LockMesh();
-			MeshCare.SetCoords(_CurrentFrame, _TextureCoords[ _CurrentFrame ], 0);
+			MeshCare.SetCoords(0, _TextureCoords[ _CurrentFrame ], 0);
 
 			if (_AutoScaleTextures)
 				MeshCare.MeshScale = _TextureSize[ index ] * _AutoScaleValue;

@@ -36,7 +36,7 @@ public class Sparkle : MonoBehaviour
 	public void Activate(Vector3 position, SparkleGenerator gen)
 	{
 		this.gen = gen;
-		_Activate(position, Color.white, false);
+		_Activate(position, Color.white, isTiny);
 	}
 	
 	public void Activate(Vector3 position, Color c)

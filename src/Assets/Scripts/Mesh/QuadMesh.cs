@@ -281,8 +281,8 @@ public class QuadMesh : GalvelioMeshCare
 		get {
 			return new Bounds2D(
 				new Vector2(
-					_anchor.x + _Size.x/2f,
-					_anchor.y + _Size.y/2f),
+					_anchor.x * _Size.x + _Size.x/2f,
+					_anchor.y * _Size.y + _Size.y/2f),
 					new Vector2(_Size.x, _Size.y));
 		}
 	}

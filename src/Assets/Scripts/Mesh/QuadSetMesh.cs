@@ -507,7 +507,7 @@ public class QuadSetMesh : GalvelioMeshCare
 	
 	public override int VertexCount {
 		get {
-			return _QuadSizes.Length * 4;
+			return QuadsCount * 4;
 		}
 	}
 	
@@ -529,7 +529,7 @@ public class QuadSetMesh : GalvelioMeshCare
 				for(int i=0; i<_Colors.Length; i++)
 					_Colors[i] = Color.white;
 			}
-			return _Colors[0];
+			return _Colors.Length > 0 ? _Colors[0] : Color.white;
 		}
 		set {
 			if(_Colors == null || _Colors.Length != VertexCount)

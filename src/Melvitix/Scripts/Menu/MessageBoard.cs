@@ -41,7 +41,7 @@ public class MessageBoard : MonoBehaviour
 
     void moveTo_OnActionEvent(GalvelioActionCare act, GalvelioActionEvent e)
     {
-        if (e == GalvelioActionEvent.OnEnded && commingIn)
+        if (e == GalvelioActionEvent.OnEnded)
         {
             if (commingIn)
             {

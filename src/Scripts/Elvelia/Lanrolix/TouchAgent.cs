@@ -189,6 +189,7 @@ public class TouchAgent : MonoBehaviour {
 
 	void MakeTrackerAliveFromMouse(int trackers_id) {
 		Trackers[trackers_id].DeltaPos=(Vector2)(Input.mousePosition-_LastMouseSimPos);
+		_LastMouseSimPos=Input.mousePosition;
 		Trackers[trackers_id].DeltaTime=Time.deltaTime;
 		Trackers[trackers_id].TapCount=1;
 		Trackers[trackers_id].AbsolutePos=Input.mousePosition;

@@ -25,6 +25,7 @@ public class GCLeaderboard : iLeaderboard {
 			if (result)
 			{
 				last_value_to_report=-(int)val;
+				PlayerPrefs.SetInt("LBID:"+RefrenceName,last_value_to_report);
 			}
 			else
 			{

@@ -226,6 +226,8 @@ public class SplineMesh : GalvelioMeshCare {
 	}
 
 	public override void _implUpdateVertices(){		
+		if (_ControlPoints == null || _ControlPoints.Length < 3)
+			return;
 		int _quCount 		= ( SplineSegments + 1 ) * 2;
 		int _poCount 		= SplineSegments + 1;
 

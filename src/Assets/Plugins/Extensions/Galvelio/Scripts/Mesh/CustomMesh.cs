@@ -76,8 +76,11 @@ public class CustomMesh : GalvelioMeshCare
                     this.Colors = null;
 
 
+                    if (oldLenth != _Vertices.Length)
+                        MyMesh.triangles = null;
                     UpdateMeshBounds();
                     UpdateVertices();
+                    UpdateCoords();
                 if (oldLenth != _Vertices.Length || MyMesh.triangles == null)
                 {
                      
@@ -191,6 +194,8 @@ public class CustomMesh : GalvelioMeshCare
             _isTrianglesDirty = true;
             return;
         }
+        if (_Vertices == null || _Vertices.Length < 3)
+            return;
  
         int[] tris;
         if (_ConvexMesh)
@@ -311,6 +316,9 @@ public class CustomMesh : GalvelioMeshCare
     /// </summary>
     public override void _implUpdateCoords()
     {
+        if (_Vertices == null || _Vertices.Length< 3)
+            return;
+
         Vector2[] temp = new Vector2[_Vertices.Length];
 
         Rect t = _UVCoord;

@@ -321,7 +321,7 @@ public class GridMesh : GalvelioMeshCare
     public override Bounds2D MeshLocalBounds
     {
         get {
-            return new Bounds2D(new Vector2(_anchor.x / 2 + _Size.x / 2, _anchor.y / 2 + _Size.y / 2), new Vector2(_Size.x, _Size.y));
+            return new Bounds2D(new Vector2(_anchor.x * _Size.x + _Size.x / 2, _anchor.y * _Size.y + _Size.y / 2), new Vector2(_Size.x, _Size.y));
             
         }
     }
