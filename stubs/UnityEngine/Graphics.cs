@@ -124,10 +124,10 @@ namespace UnityEngine
 		public Vector2[] uv1;
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 		// as in Unity, vertices fewer than the triangles use, or triangles past the vertices, are refused with an error
-		public Vector3[] vertices { get { return Copy(v); } set { if (Refused(tris, Copy(value).Length)) return; v = Copy(value); } }
+		public Vector3[] vertices { get { return Copy(v); } set { var a = Copy(value); if (!Refused(tris, a.Length)) v = a; } }
 		public Vector2[] uv { get { return Copy(uv0); } set { uv0 = Copy(value); } }
 		public Color[] colors { get { return Copy(col); } set { col = Copy(value); } }
-		public int[] triangles { get { return Copy(tris); } set { if (Refused(Copy(value), v.Length)) return; tris = Copy(value); } }
+		public int[] triangles { get { return Copy(tris); } set { var a = Copy(value); if (!Refused(a, v.Length)) tris = a; } }
 		static bool Refused(int[] t, int count)
 		{
 			foreach (int i in t) if (i >= count) { Debug.LogError("Mesh: triangles reference vertex " + i + " of " + count); return true; }
