@@ -208,36 +208,36 @@ public class ArcMesh : GalvelioMeshCare
     public override void _implUpdateCoords()
     {
         Vector2[] coords = new Vector2[VertexCount];
-        Rect tmp = _UVCoord;
+        Rect wrappedCoords = _UVCoord;
         switch (_UVWrap)
         {
             case CoordsWrapMode.FlipVertically:
                 {
-                    tmp.x = tmp.x + tmp.width;
-                    tmp.width *= -1;
+                    wrappedCoords.x = wrappedCoords.x + wrappedCoords.width;
+                    wrappedCoords.width *= -1;
                 }
                 break;
             case CoordsWrapMode.FlipHorizontally:
                 {
-                    tmp.y = tmp.y + tmp.height;
-                    tmp.height *= -1;
+                    wrappedCoords.y = wrappedCoords.y + wrappedCoords.height;
+                    wrappedCoords.height *= -1;
                 }
                 break;
             case CoordsWrapMode.FlipBoth:
                 {
-                    tmp.y = tmp.y + tmp.height;
-                    tmp.height *= -1;
-                    tmp.x = tmp.x + tmp.width;
-                    tmp.width *= -1;
+                    wrappedCoords.y = wrappedCoords.y + wrappedCoords.height;
+                    wrappedCoords.height *= -1;
+                    wrappedCoords.x = wrappedCoords.x + wrappedCoords.width;
+                    wrappedCoords.width *= -1;
                 }
                 break;
         }
-        coords[0] = new Vector2(tmp.x+tmp.width/2.0f, tmp.y+tmp.height/2.0f);
+        coords[0] = new Vector2(wrappedCoords.x+wrappedCoords.width/2.0f, wrappedCoords.y+wrappedCoords.height/2.0f);
 
         for (int i = 1; i < coords.Length; i++)
         {
-            coords[i].x = tmp.x + tmp.width * ((_Size.x / 2.0f  + MathHelp.Cos(_OffsetAngle + 2.0f * Mathf.PI - ((i - 1) * (_Angle / (SegmentsCount)))) * (_Size.x) / 2.0f) / _Size.x);
-            coords[i].y = tmp.y + tmp.height * ((_Size.y / 2.0f  + MathHelp.Sin(_OffsetAngle + 2.0f * Mathf.PI - ((i - 1) * (_Angle / (SegmentsCount)))) * (_Size.y) / 2.0f) / _Size.y);
+            coords[i].x = wrappedCoords.x + wrappedCoords.width * ((_Size.x / 2.0f  + MathHelp.Cos(_OffsetAngle + 2.0f * Mathf.PI - ((i - 1) * (_Angle / (SegmentsCount)))) * (_Size.x) / 2.0f) / _Size.x);
+            coords[i].y = wrappedCoords.y + wrappedCoords.height * ((_Size.y / 2.0f  + MathHelp.Sin(_OffsetAngle + 2.0f * Mathf.PI - ((i - 1) * (_Angle / (SegmentsCount)))) * (_Size.y) / 2.0f) / _Size.y);
         }
 
         if (MyMesh != null)

@@ -139,23 +139,23 @@ public class QuadSetMesh : GalvelioMeshCare
 	
 	private void _implCalculateTriangles()
 	{
-		int[] tras = new int[QuadsCount * 6];
+		int[] triangles = new int[QuadsCount * 6];
 		int index =0;
 		int quadIndex =0;
 		for(int i=0; i<QuadsCount; i++)
 		{
-			tras[index] = quadIndex + 0;
-			tras[index+1] = quadIndex + 1;
-			tras[index+2] = quadIndex + 2;
+			triangles[index] = quadIndex + 0;
+			triangles[index+1] = quadIndex + 1;
+			triangles[index+2] = quadIndex + 2;
 			
-			tras[index+3] = quadIndex + 0; 
-			tras[index+4] = quadIndex + 2;
-			tras[index+5] = quadIndex + 3;
+			triangles[index+3] = quadIndex + 0; 
+			triangles[index+4] = quadIndex + 2;
+			triangles[index+5] = quadIndex + 3;
 			
 			index += 6;
 			quadIndex += 4;
 		}
-		MyMesh.triangles = tras;
+		MyMesh.triangles = triangles;
 	}
 	
 	
@@ -307,48 +307,48 @@ public class QuadSetMesh : GalvelioMeshCare
 			}
 			break;
 		case QuadSetUVWrapMode.Repeate:
-			Rect correctRect2 = GetCoordsModeEffected(_UVCoords[0], _UVWrap);
+			correctRect = GetCoordsModeEffected(_UVCoords[0], _UVWrap);
 			quadIndex = 0;			
 			for(int i =0; i< QuadsCount; i++)
 			{
-				uvs[quadIndex] = new Vector2(correctRect2.x, correctRect2.y);
-				uvs[quadIndex+1] = new Vector2(correctRect2.x, correctRect2.y + correctRect2.height);
-				uvs[quadIndex+2] = new Vector2(correctRect2.x + correctRect2.width, correctRect2.y + correctRect2.height);
-				uvs[quadIndex+3] = new Vector2(correctRect2.x + correctRect2.width, correctRect2.y);
+				uvs[quadIndex] = new Vector2(correctRect.x, correctRect.y);
+				uvs[quadIndex+1] = new Vector2(correctRect.x, correctRect.y + correctRect.height);
+				uvs[quadIndex+2] = new Vector2(correctRect.x + correctRect.width, correctRect.y + correctRect.height);
+				uvs[quadIndex+3] = new Vector2(correctRect.x + correctRect.width, correctRect.y);
 				quadIndex += 4;
 			}
 			break;
 		case QuadSetUVWrapMode.Strech:
-			Rect correctRect3 = GetCoordsModeEffected(_UVCoords[0], _UVWrap);
+			correctRect = GetCoordsModeEffected(_UVCoords[0], _UVWrap);
 			quadIndex = 0;			
 			for(int i=0; i<QuadsCount; i++)
 			{
 				Rect rect = GetRectOfQuadAt(i);
 				uvs[quadIndex] = new Vector2(
-					correctRect3.x + correctRect3.width * ((rect.x - _LocalBounds.Left) / (_LocalBounds.size.x)),
-					correctRect3.y + correctRect3.height * ((rect.y + rect.height - _LocalBounds.Down) / (_LocalBounds.size.y)));
+					correctRect.x + correctRect.width * ((rect.x - _LocalBounds.Left) / (_LocalBounds.size.x)),
+					correctRect.y + correctRect.height * ((rect.y + rect.height - _LocalBounds.Down) / (_LocalBounds.size.y)));
 				uvs[quadIndex+1] = new Vector2(
-					correctRect3.x + correctRect3.width * ((rect.x - _LocalBounds.Left) / (_LocalBounds.size.x)),
-					correctRect3.y + correctRect3.height * ((rect.y - _LocalBounds.Down) / (_LocalBounds.size.y)));
+					correctRect.x + correctRect.width * ((rect.x - _LocalBounds.Left) / (_LocalBounds.size.x)),
+					correctRect.y + correctRect.height * ((rect.y - _LocalBounds.Down) / (_LocalBounds.size.y)));
 				uvs[quadIndex+2] = new Vector2(
-					correctRect3.x + correctRect3.width * ((rect.x + rect.width - _LocalBounds.Left) / (_LocalBounds.size.x)),
-					correctRect3.y + correctRect3.height * ((rect.y - _LocalBounds.Down) / (_LocalBounds.size.y)));
+					correctRect.x + correctRect.width * ((rect.x + rect.width - _LocalBounds.Left) / (_LocalBounds.size.x)),
+					correctRect.y + correctRect.height * ((rect.y - _LocalBounds.Down) / (_LocalBounds.size.y)));
 				uvs[quadIndex+3] = new Vector2(
-					correctRect3.x + correctRect3.width * ((rect.x + rect.width - _LocalBounds.Left) / (_LocalBounds.size.x)),
-					correctRect3.y + correctRect3.height * ((rect.y + rect.height - _LocalBounds.Down) / (_LocalBounds.size.y)));
+					correctRect.x + correctRect.width * ((rect.x + rect.width - _LocalBounds.Left) / (_LocalBounds.size.x)),
+					correctRect.y + correctRect.height * ((rect.y + rect.height - _LocalBounds.Down) / (_LocalBounds.size.y)));
 				quadIndex += 4;
 			}
 			break;
 		case QuadSetUVWrapMode.QuadSet:
-			int quadIndex4 = 0;
+			quadIndex = 0;
 			for(int i =0; i< QuadsCount; i++)
 			{
-				Rect correctRect4 = GetCoordsModeEffected(_UVCoords[i], _UVWrap);
-				uvs[quadIndex4] = new Vector2(correctRect4.x, correctRect4.y);
-				uvs[quadIndex4+1] = new Vector2(correctRect4.x, correctRect4.y + correctRect4.height);
-				uvs[quadIndex4+2] = new Vector2(correctRect4.x + correctRect4.width, correctRect4.y + correctRect4.height);
-				uvs[quadIndex4+3] = new Vector2(correctRect4.x + correctRect4.width, correctRect4.y);
-				quadIndex4 += 4;
+				correctRect = GetCoordsModeEffected(_UVCoords[i], _UVWrap);
+				uvs[quadIndex] = new Vector2(correctRect.x, correctRect.y);
+				uvs[quadIndex+1] = new Vector2(correctRect.x, correctRect.y + correctRect.height);
+				uvs[quadIndex+2] = new Vector2(correctRect.x + correctRect.width, correctRect.y + correctRect.height);
+				uvs[quadIndex+3] = new Vector2(correctRect.x + correctRect.width, correctRect.y);
+				quadIndex += 4;
 			}
 			break;
 		}

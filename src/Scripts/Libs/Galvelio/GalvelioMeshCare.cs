@@ -4,7 +4,7 @@ public abstract class GalvelioMeshCare : MonoBehaviour {
 	//meshCareState
 	protected bool _isColorDirty=false;
 	protected bool _isCoordDirty=false;
-	protected bool _isAnchorDiry=false;
+	protected bool _isAnchorDirty=false;
 	protected bool _isVerticesDirty=false;
 	protected bool _isMeshLocked=false;
 	
@@ -22,7 +22,7 @@ public abstract class GalvelioMeshCare : MonoBehaviour {
 	}
 	public virtual void UpdateAnchor() {
 		if (!_isMeshLocked) _implUpdateAnchor();
-		else _isAnchorDiry=true;
+		else _isAnchorDirty=true;
 	}
 	
 	public virtual void LockMesh() {
@@ -31,14 +31,14 @@ public abstract class GalvelioMeshCare : MonoBehaviour {
 	}
 	public virtual void UnlockMesh() {
 		_isMeshLocked=false;
-		if (_isAnchorDiry || _isVerticesDirty)
+		if (_isAnchorDirty || _isVerticesDirty)
 			UpdateAnchor();
 		if (_isColorDirty)
 			UpdateColors();
 		if (_isCoordDirty)
 			UpdateCoords();
 		
-		_isAnchorDiry=_isColorDirty=_isVerticesDirty=_isCoordDirty=false;
+		_isAnchorDirty=_isColorDirty=_isVerticesDirty=_isCoordDirty=false;
 		_implUnlockMesh();
 	}
 	

@@ -85,7 +85,7 @@ public class MathHelp {
 	public static Vector2 SplineCurve(ref Vector2[] cp,float flow) {
 		Vector2 result=Vector2.zero;
 		for(int i=0;i<cp.Length;i++) {
-			result+=(Combination(cp.Length-1,i))*Mathf.Pow(1-flow,cp.Length-1-i)*Mathf.Pow(flow,i)*new Vector2(cp[i].x,cp[i].y);
+			result+=(Combination(cp.Length-1,i))*Mathf.Pow(1-flow,cp.Length-1-i)*Mathf.Pow(flow,i)*cp[i];
 		}
 		return result;
 	}

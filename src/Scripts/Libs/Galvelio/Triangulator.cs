@@ -27,7 +27,7 @@ public class Triangulator {
 
 		int nv=n;
 		int count=2*nv;
-		int v2=0;
+		int triangleCount=0;
 		for(int m=nv-1;nv>2;) {
 			if ((count--)<=0)
 				return indices.ToArray();
@@ -52,7 +52,7 @@ public class Triangulator {
 				indices.Add(a);
 				indices.Add(b);
 				indices.Add(c);
-				v2++;
+				triangleCount++;
 				int s=m,t=m+1;
 				for(;t<nv;s++,t++) V[s]=V[t];
 				nv--;

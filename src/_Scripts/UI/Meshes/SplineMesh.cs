@@ -146,7 +146,7 @@ public class SplineMesh : GalvelioMeshCare {
 	#endregion
 
 	#region UpdateMesh
-	private void UpdateSpline(bool calcualte_triangles = true){
+	private void UpdateSpline(bool calculate_triangles = true){
 		if (_ControlPoints != null && _ControlPoints.Length > 2) {
 			Vector2 _min = new Vector2(float.MaxValue, float.MaxValue);
 			Vector2 _max = new Vector2(float.MinValue, float.MinValue);
@@ -171,7 +171,7 @@ public class SplineMesh : GalvelioMeshCare {
 
 			_LocalBounds = new Bounds2D((_min + _max) / 2, _max - _min);
 
-			if (calcualte_triangles){
+			if (calculate_triangles){
 				MyMesh.colors = null;
 				MyMesh.uv       = null;
 				MyMesh.triangles = null;
@@ -243,9 +243,9 @@ public class SplineMesh : GalvelioMeshCare {
 
 		for (int i = 1; i < _poCount - 1; i++)
 		{	
-			Vector3 vec3 = ( _SplinePoints[i + 1] - _SplinePoints[i - 1] ).normalized;
+			Vector3 tangent = ( _SplinePoints[i + 1] - _SplinePoints[i - 1] ).normalized;
 
-			sptangents[i] = new Vector3( -vec3.y, vec3.x, 0);
+			sptangents[i] = new Vector3( -tangent.y, tangent.x, 0);
 
 			// Prevent upside changing
 			if (Vector3.Dot(sptangents[i], sptangents[i - 1]) < - 0.5){ 

@@ -66,9 +66,9 @@ public class CustomMesh : GalvelioMeshCare
         get { return _Vertices; }
         set
         {
-            int oldLenth = 0;
+            int oldLength = 0;
             if (_Vertices != null)
-                oldLenth = _Vertices.Length;
+                oldLength = _Vertices.Length;
             _Vertices = value;
             if (_Vertices != null && _Vertices.Length > 2)
             {
@@ -76,12 +76,12 @@ public class CustomMesh : GalvelioMeshCare
                     this.Colors = null;
 
 
-                    if (oldLenth != _Vertices.Length)
+                    if (oldLength != _Vertices.Length)
                         MyMesh.triangles = null;
                     UpdateMeshBounds();
                     UpdateVertices();
                     UpdateCoords();
-                if (oldLenth != _Vertices.Length || MyMesh.triangles == null)
+                if (oldLength != _Vertices.Length || MyMesh.triangles == null)
                 {
                      
                     CreateTriangles();
@@ -319,7 +319,7 @@ public class CustomMesh : GalvelioMeshCare
         if (_Vertices == null || _Vertices.Length< 3)
             return;
 
-        Vector2[] temp = new Vector2[_Vertices.Length];
+        Vector2[] uvs = new Vector2[_Vertices.Length];
 
         Rect t = _UVCoord;
 
@@ -344,11 +344,11 @@ public class CustomMesh : GalvelioMeshCare
         }
         for (int i = 0; i < _Vertices.Length; i++)
         {
-            temp[i] = new Vector2(t.x + t.width * ((_Vertices[i].x * _ScaleFactor.x - _LocalBounds.Left)/_LocalBounds.size.x), 
+            uvs[i] = new Vector2(t.x + t.width * ((_Vertices[i].x * _ScaleFactor.x - _LocalBounds.Left)/_LocalBounds.size.x), 
                 t.y +  t.height * ((_Vertices[i].y * _ScaleFactor.y - _LocalBounds.Down)/ _LocalBounds.size.y));
         }
 
-        MyMesh.uv = temp;
+        MyMesh.uv = uvs;
     }
 
     public override void _implUpdateAnchor()
@@ -359,17 +359,17 @@ public class CustomMesh : GalvelioMeshCare
 
         if (_Anchor != AnchorPoint.Offset)
         {
-            int num = (int)_Anchor;
+            int anch = (int)_Anchor;
 
-            if (num % 3 == 0)
+            if (anch % 3 == 0)
                 _anchor.x = 0f;
-            else if (num % 3 == 1)
+            else if (anch % 3 == 1)
                 _anchor.x = -0.5f;
             else _anchor.x = -1f;
 
-            if (num < 20)
+            if (anch < 20)
                 _anchor.y = -1f;
-            else if (num < 30)
+            else if (anch < 30)
                 _anchor.y = -0.5f;
             else _anchor.y = 0f;
         }

@@ -200,7 +200,7 @@ public class GridMesh : GalvelioMeshCare
 
     public override void _implUpdateCoords()
     {
-        Vector2[] temp = new Vector2[(Rows + 1) * (Columns + 1)];
+        Vector2[] uvs = new Vector2[(Rows + 1) * (Columns + 1)];
 
         Rect t = UVCoord;
        
@@ -232,7 +232,7 @@ public class GridMesh : GalvelioMeshCare
                 {
                     for (int j = 0; j < Columns + 1; j++)
                     {
-                        temp[i * (Columns + 1) + j] = new Vector2((j) * t.width / Columns, (i) * t.height / Rows)
+                        uvs[i * (Columns + 1) + j] = new Vector2((j) * t.width / Columns, (i) * t.height / Rows)
                             + new Vector2(t.x, t.y);
                     }
                 }
@@ -242,7 +242,7 @@ public class GridMesh : GalvelioMeshCare
                 {
                     for (int j = 0; j < Columns + 1; j++)
                     {
-                        temp[i * (Columns + 1) + j] = new Vector2((j) % 2 == 0? 0 : t.width , (i) * t.height / Rows)
+                        uvs[i * (Columns + 1) + j] = new Vector2((j) % 2 == 0? 0 : t.width , (i) * t.height / Rows)
                             + new Vector2(t.x, t.y);
                     }
                 }
@@ -252,7 +252,7 @@ public class GridMesh : GalvelioMeshCare
                 {
                     for (int j = 0; j < Columns + 1; j++)
                     {
-                        temp[i * (Columns + 1) + j] = new Vector2((j) % 2 == 0? 0 : t.width , (i) % 2 == 0? 0 : t.height)
+                        uvs[i * (Columns + 1) + j] = new Vector2((j) % 2 == 0? 0 : t.width , (i) % 2 == 0? 0 : t.height)
                             + new Vector2(t.x, t.y);
                     }
                 }
@@ -262,7 +262,7 @@ public class GridMesh : GalvelioMeshCare
                 {
                     for (int j = 0; j < Columns + 1; j++)
                     {
-                        temp[i * (Columns + 1) + j] = new Vector2((j) * t.width / Columns, (i) % 2 == 0? 0 : t.height)
+                        uvs[i * (Columns + 1) + j] = new Vector2((j) * t.width / Columns, (i) % 2 == 0? 0 : t.height)
                             + new Vector2(t.x, t.y);
                     }
                 }
@@ -271,7 +271,7 @@ public class GridMesh : GalvelioMeshCare
                 break;
         }
         
-        MyMesh.uv = temp;
+        MyMesh.uv = uvs;
 
     }
 
@@ -281,17 +281,17 @@ public class GridMesh : GalvelioMeshCare
 
         if (Anchor != AnchorPoint.Offset)
         {
-            int num = (int)Anchor;
+            int anch = (int)Anchor;
 
-            if (num % 3 == 0)
+            if (anch % 3 == 0)
                 _anchor.x = 0f;
-            else if (num % 3 == 1)
+            else if (anch % 3 == 1)
                 _anchor.x = -0.5f;
             else _anchor.x = -1f;
 
-            if (num < 20)
+            if (anch < 20)
                 _anchor.y = -1f;
-            else if (num < 30)
+            else if (anch < 30)
                 _anchor.y = -0.5f;
             else _anchor.y = 0f;
         }
