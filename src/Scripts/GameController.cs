@@ -72,21 +72,21 @@ public class GameController : MonoBehaviour
 			destNecklace, destBlusher, destSunglasses, destTatto, destTiara };
         
         sourceItems = new SourceItem[destItems.Length + 1][]; // the last element is skin
-        sourceItems[0] = sourceDresses;
-        sourceItems[1] = sourceEarings;
-        sourceItems[2] = sourceEyeShadows;
-        sourceItems[3] = sourceEyebrows;
-        sourceItems[4] = sourceEyelashes;
-        sourceItems[5] = sourceEyes;
-        sourceItems[6] = sourceFacials;
-        sourceItems[7] = sourceHairs;
-        sourceItems[8] = sourceLips;
-        sourceItems[9] = sourceNecklaces;
-        sourceItems[10] = sourceBlushers;
-        sourceItems[11] = sourceSunglasses;
-        sourceItems[12] = sourceTattos;
-        sourceItems[13] = sourceTiaras;
-        sourceItems[14] = sourceSkin;
+        sourceItems[(int)FacePart.Dress] = sourceDresses;
+        sourceItems[(int)FacePart.Earing] = sourceEarings;
+        sourceItems[(int)FacePart.EyeShadow] = sourceEyeShadows;
+        sourceItems[(int)FacePart.Eyebrows] = sourceEyebrows;
+        sourceItems[(int)FacePart.Eyelashes] = sourceEyelashes;
+        sourceItems[(int)FacePart.Eyes] = sourceEyes;
+        sourceItems[(int)FacePart.Facials] = sourceFacials;
+        sourceItems[(int)FacePart.Hairs] = sourceHairs;
+        sourceItems[(int)FacePart.Lipsticks] = sourceLips;
+        sourceItems[(int)FacePart.Necklace] = sourceNecklaces;
+        sourceItems[(int)FacePart.Blusher] = sourceBlushers;
+        sourceItems[(int)FacePart.Sunglasses] = sourceSunglasses;
+        sourceItems[(int)FacePart.Tatto] = sourceTattos;
+        sourceItems[(int)FacePart.Tiara] = sourceTiaras;
+        sourceItems[(int)FacePart.Skin] = sourceSkin;
 
 		yield return new WaitForEndOfFrame();
 		
@@ -210,12 +210,12 @@ public class GameController : MonoBehaviour
     // this method will be called while loading character
     void ItemSelected(FacePart facePart, int modelIndex, int colorIndex)
     {
-        int a = (int)facePart;
+        int partIndex = (int)facePart;
 
-        selectedModelIndex[a] = PlayerPrefs.GetInt("character" + characterIndex + "-model" + a, modelIndex);
-        selectedColorIndex[a] = PlayerPrefs.GetInt("character" + characterIndex + "-color" + a, colorIndex);
+        selectedModelIndex[partIndex] = PlayerPrefs.GetInt("character" + characterIndex + "-model" + partIndex, modelIndex);
+        selectedColorIndex[partIndex] = PlayerPrefs.GetInt("character" + characterIndex + "-color" + partIndex, colorIndex);
 
-        ItemSelected(facePart, selectedModelIndex[a], selectedColorIndex[a], false, false);
+        ItemSelected(facePart, selectedModelIndex[partIndex], selectedColorIndex[partIndex], false, false);
     }
 
     // this method will be called while reseting or loading default appearance of character
@@ -248,7 +248,7 @@ public class GameController : MonoBehaviour
             destSkinMesh.SolidColor = sourceItems[0].colors[colorIndex].color;
         else
         {
-            DestinationItem destinationItem = GetDestinationItem((int)a);
+            DestinationItem destinationItem = GetDestinationItem(a);
             if (selectedModelIndex[a] != -1)
                 sourceItems[selectedModelIndex[a]].DeactiveSparkleGenerators();
 
