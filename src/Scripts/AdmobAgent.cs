@@ -102,7 +102,7 @@ public class AdmobAgent : MonoBehaviour
 	{
 	}
 	
-	private static void __setLocation(float lat, float log, float acc)
+	private static void __setLocation(float lat, float lon, float acc)
 	{
 	}
 	

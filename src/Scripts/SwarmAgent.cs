@@ -7,7 +7,7 @@ public class SwarmAgent : MonoBehaviour
 	public delegate void HandleSwarmEvent(SwarmEvent ev, string data);
 	public event HandleSwarmEvent OnSwarmEvent;
 	
-	private static SwarmAgent refrence;
+	private static SwarmAgent reference;
 	
 	public int AppID;
 	public string AppSecret;
@@ -16,7 +16,7 @@ public class SwarmAgent : MonoBehaviour
 	public static SwarmAgent main
 	{
 		get {
-			return refrence;
+			return reference;
 		}
 	}
 	
@@ -60,7 +60,7 @@ public class SwarmAgent : MonoBehaviour
 	
 	void Awake ()
 	{
-		refrence = this;
+		reference = this;
 	}
 	
 	void OnApplicationPause(bool pause)

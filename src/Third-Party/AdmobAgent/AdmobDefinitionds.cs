@@ -35,11 +35,11 @@ public class AdmobBanner {
 		Magnet 	 = BannerPositionMagnet.None;
 	}
 
-	public AdmobBanner(string name, string bannerid, AdmobBannerSize size, BannerPositionMagnet magent){
+	public AdmobBanner(string name, string bannerid, AdmobBannerSize size, BannerPositionMagnet magnet){
 		Name 	 = name;
 		BannerID = bannerid;
 		Size     = size;
-		Magnet 	 = magent;
+		Magnet 	 = magnet;
 	}
 
 	public string LastErrorMessage{ get; set; }

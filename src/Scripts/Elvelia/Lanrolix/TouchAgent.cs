@@ -44,14 +44,14 @@ public class TouchAgent : MonoBehaviour {
 
 		public void FindNewTouchColliders(int layermask,ref List<Collider> colliders,ref List<HandleColliderTouchEvent> handlers) {
 			int index=-1;
-			RaycastHit[] Rest=Physics.RaycastAll(new Vector3(CamSpacePos.x,CamSpacePos.y,-1000),Vector3.forward,2000,layermask);
-			ActiveColliders=new List<Collider>(Rest.Length);
-			ProcessedColliders=new List<Collider>(Rest.Length);
+			RaycastHit[] hits=Physics.RaycastAll(new Vector3(CamSpacePos.x,CamSpacePos.y,-1000),Vector3.forward,2000,layermask);
+			ActiveColliders=new List<Collider>(hits.Length);
+			ProcessedColliders=new List<Collider>(hits.Length);
 			
-			for(int i=0;i<Rest.Length;i++) {
-				index=colliders.IndexOf(Rest[i].collider);
+			for(int i=0;i<hits.Length;i++) {
+				index=colliders.IndexOf(hits[i].collider);
 				if (index>=0) {
-					ActiveColliders.Add(Rest[i].collider);
+					ActiveColliders.Add(hits[i].collider);
 					handlers[index](ref this,ColliderTouchEvent.Touched);
 				}
 			}
@@ -60,16 +60,16 @@ public class TouchAgent : MonoBehaviour {
 		public void UpdateCollidersList(int layermask,ref List<Collider> colliders,ref List<HandleColliderTouchEvent> handlers,ColliderTouchEvent e) {
 			int index=-1;
 			
-			RaycastHit[] Rest=Physics.RaycastAll(new Vector3(CamSpacePos.x,CamSpacePos.y,-1000),Vector3.forward,2000,layermask);
-			for(int i=0;i<Rest.Length;i++) {
-				index=colliders.IndexOf(Rest[i].collider);
+			RaycastHit[] hits=Physics.RaycastAll(new Vector3(CamSpacePos.x,CamSpacePos.y,-1000),Vector3.forward,2000,layermask);
+			for(int i=0;i<hits.Length;i++) {
+				index=colliders.IndexOf(hits[i].collider);
 				if (index>=0) {
 					if (ActiveColliders==null)
 						Debug.Log("active null");
-					if (ActiveColliders!=null && ActiveColliders.Contains(Rest[i].collider)) {
+					if (ActiveColliders!=null && ActiveColliders.Contains(hits[i].collider)) {
 						handlers[index](ref this,e);
-						ActiveColliders.Remove(Rest[i].collider);
-						ProcessedColliders.Add(Rest[i].collider);
+						ActiveColliders.Remove(hits[i].collider);
+						ProcessedColliders.Add(hits[i].collider);
 					}
 					else {
 						handlers[index](ref this,ColliderTouchEvent.Entered);
@@ -77,7 +77,7 @@ public class TouchAgent : MonoBehaviour {
 							Debug.Log("processed null");
 							ProcessedColliders=new List<Collider>();
 						}
-						ProcessedColliders.Add(Rest[i].collider);
+						ProcessedColliders.Add(hits[i].collider);
 					}
 				}
 			}
@@ -179,11 +179,11 @@ public class TouchAgent : MonoBehaviour {
 		return false;
 	}
 
-	void MakeTrackerAlive(int trackers_id,ref Touch touche) {
-		Trackers[trackers_id].DeltaPos=touche.deltaPosition;
-		Trackers[trackers_id].DeltaTime=touche.deltaTime;
-		Trackers[trackers_id].TapCount=touche.tapCount;
-		Trackers[trackers_id].AbsolutePos=touche.position;
+	void MakeTrackerAlive(int trackers_id,ref Touch touch) {
+		Trackers[trackers_id].DeltaPos=touch.deltaPosition;
+		Trackers[trackers_id].DeltaTime=touch.deltaTime;
+		Trackers[trackers_id].TapCount=touch.tapCount;
+		Trackers[trackers_id].AbsolutePos=touch.position;
 		Trackers[trackers_id].State=TrackerState.Touched;
 	}
 
@@ -293,9 +293,9 @@ public class TouchAgent : MonoBehaviour {
 	}
 
 	public bool isLayerOn(int l) {
-		int idx=1<<l;
+		int layerBit=1<<l;
 		int m=(int)Culling;
-		return ((m&idx)!=0);
+		return ((m&layerBit)!=0);
 	}
 	public void TurnLayerOff(int l) {
 		Culling=(int)Culling & (~(1<<(l&0x1f)));
