@@ -307,7 +307,6 @@ public class CharacterSelectMenu : MenuBase {
 	}
 
 	void GoToSlot(int slotIndex){
-		Vector3 pos= slots[slotIndex].myTransform.localPosition;
 		contentMoveTo.Destination = new Vector3( -slots[slotIndex].myTransform.localPosition.x , contentMoveTo.TargetTransform.localPosition.y, contentMoveTo.TargetTransform.localPosition.z);
 		contentMoveTo.PlayFromBegining();
 	}

@@ -56,7 +56,7 @@ public class CoinsMenu : MonoBehaviour {
 		_instance = this;
 	}
 
-	int DisplayingFish{
+	int DisplayingCoins{
 		set{
 			text.text = value.ToString();
 			float width = textRenderer.bounds.size.x;
@@ -67,7 +67,7 @@ public class CoinsMenu : MonoBehaviour {
 	#endregion
 
 	void Start () {
-		DisplayingFish = coins = ItemsInfo.Instance.Coins;
+		DisplayingCoins = coins = ItemsInfo.Instance.Coins;
 		giveAwayTime = CoinsSettings.Instance.GiveAwayTime;
 	}
 	
@@ -111,7 +111,7 @@ public class CoinsMenu : MonoBehaviour {
 			
 			float p = time /duration;
 			if( p >= 1){
-				DisplayingFish = coins;
+				DisplayingCoins = coins;
 				counting = false;
 			}else{
 				int value = start + (int)( diff * p);
@@ -119,7 +119,7 @@ public class CoinsMenu : MonoBehaviour {
 					lastPlayTime = Time.time;
 					lastCoins = value;
 				}
-				DisplayingFish = value;
+				DisplayingCoins = value;
 			}
 		}
 

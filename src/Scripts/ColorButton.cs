@@ -3,7 +3,7 @@ using System.Collections;
 
 public class ColorButton : MonoBehaviour {
 
-	private const float TIME_lIMIT = 0.2f;
+	private const float TIME_LIMIT = 0.2f;
 	private const float MOVE_LIMIT = 10f;
 
 	private static bool locked;
@@ -109,7 +109,7 @@ public class ColorButton : MonoBehaviour {
 			
 			if(touched){
 				
-				if(Time.time - touchTime > TIME_lIMIT || (f.CamSpacePos - firstTouchPos).magnitude > MOVE_LIMIT){
+				if(Time.time - touchTime > TIME_LIMIT || (f.CamSpacePos - firstTouchPos).magnitude > MOVE_LIMIT){
 					if(myMesh != null){
 						myMesh.SolidColor = normalColor;
 					}

@@ -12,10 +12,10 @@ public class Helper : MonoBehaviour
 
     [ContextMenu("help")]
     void help()
-    {var colors = go.GetComponentsInChildren<SourceItem>();
-        foreach(var i in colors)
+    {var sourceItems = go.GetComponentsInChildren<SourceItem>();
+        foreach(var item in sourceItems)
         {
-            i.sparkleGenerators = i.gameObject.GetComponentsInChildren<SparkleGenerator>();
+            item.sparkleGenerators = item.gameObject.GetComponentsInChildren<SparkleGenerator>();
         }
     }
 }

@@ -495,7 +495,7 @@ public class UIManager : MonoBehaviour
 		Application.CaptureScreenshot( FacebookComboUI.screenshotFilename );
 		StartCoroutine( saveScreenshotToSDCard( ( screenshotPath ) => {
 		    
-		    bool s = EtceteraAndroid.saveImageToGallery( screenshotPath, "MakeUp Screenshot" );
+		    EtceteraAndroid.saveImageToGallery( screenshotPath, "MakeUp Screenshot" );
             BackToSaveShareMenu();
 		} ) );
 	}	

@@ -43,13 +43,13 @@ public class AspectRatioHolder : MonoBehaviour {
 
 		float colorPanelRatio = ColorPanelW / orthoW;
 
-		float w = (1- colorPanelRatio) / 2;
+		float viewportX = (1- colorPanelRatio) / 2;
 
 		leftTopButtons.localPosition = new Vector3(-orthoW + 50 , leftTopButtons.localPosition.y , leftTopButtons.localPosition.z);
 		rightTopButtons.localPosition = new Vector3(orthoW - 50 , rightTopButtons.localPosition.y , rightTopButtons.localPosition.z);
 
 		alphaSliderTransform.position = new Vector3(orthoW - 65 , alphaSliderTransform.position.y , alphaSliderTransform.position.z);
 
-		secondCamera.rect = new Rect(w ,0 , colorPanelRatio , 1);
+		secondCamera.rect = new Rect(viewportX ,0 , colorPanelRatio , 1);
 	}
 }

@@ -20,7 +20,7 @@ public class MessageBoard : MonoBehaviour
     Vector3 outPosition;
     Vector3 inPosition;
 
-    bool commingIn;
+    bool comingIn;
     int coins;
 
     private void Start()
@@ -43,7 +43,7 @@ public class MessageBoard : MonoBehaviour
     {
         if (e == GalvelioActionEvent.OnEnded)
         {
-            if (commingIn)
+            if (comingIn)
             {
                 if (coins != 0)
                 {
@@ -138,7 +138,7 @@ public class MessageBoard : MonoBehaviour
         moveTo.Destination = inPosition;
         moveTo.PlayFromBegining();
 
-        commingIn = true;
+        comingIn = true;
 
         GoOutAfter(3);
     }
@@ -157,7 +157,7 @@ public class MessageBoard : MonoBehaviour
 
         if (time <= 0)
         {
-            commingIn = false;
+            comingIn = false;
 
             moveTo.Destination = outPosition;
             moveTo.PlayFromBegining();

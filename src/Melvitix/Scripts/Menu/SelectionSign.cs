@@ -30,7 +30,7 @@ public class SelectionSign : MonoBehaviour
         myGameObject.SetActive(false);
     }
 
-    public void Activate(Transform parentTransfotm, Vector3 localPosition, float width)
+    public void Activate(Transform parentTransform, Vector3 localPosition, float width)
     {
         moveTo.Stop();
         backScaleTo.Stop();
@@ -42,25 +42,25 @@ public class SelectionSign : MonoBehaviour
 
         width += GeneralSettings.Instance.SelectionMargin * 2;
 
-        Vector2 scale = new Vector2(width + 6, backMesh.MeshScale.y);
-        Vector2 scale2 = new Vector2(width, frontMesh.MeshScale.y);
+        Vector2 backScale = new Vector2(width + 6, backMesh.MeshScale.y);
+        Vector2 frontScale = new Vector2(width, frontMesh.MeshScale.y);
         if (myGameObject.activeInHierarchy)
         {
             moveTo.Destination = pos;
             moveTo.PlayFromBegining();
 
-            backScaleTo.TargetScale = scale;
-            frontScaleTo.TargetScale = scale2;
+            backScaleTo.TargetScale = backScale;
+            frontScaleTo.TargetScale = frontScale;
             backScaleTo.PlayFromBegining();
             frontScaleTo.PlayFromBegining();
         }
         else
         {
-            myTransform.parent = parentTransfotm;
+            myTransform.parent = parentTransform;
             myTransform.localPosition = pos;
 
-            backMesh.MeshScale = scale;
-            frontMesh.MeshScale = scale2;
+            backMesh.MeshScale = backScale;
+            frontMesh.MeshScale = frontScale;
 
             myGameObject.SetActive(true);
         }

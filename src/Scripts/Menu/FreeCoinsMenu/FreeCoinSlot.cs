@@ -85,7 +85,7 @@ public class FreeCoinSlot : MonoBehaviour
 
     public event freecoinslotClicked OnClick;
 
-    public delegate void freecoinslotClicked(FreeCoinSlot type);
+    public delegate void freecoinslotClicked(FreeCoinSlot slot);
 
     public void Animate()
     {
